@@ -1,0 +1,11 @@
+namespace nsDragAndDrop
+{
+    /// <summary>
+    /// Starts at 1, so a default value of 0 matches neither state.
+    /// </summary>
+    public enum DropState
+    {
+        CanDrop = 1,
+        CannotDrop = 2
+    }
+}
