@@ -195,7 +195,7 @@ namespace SwitcherControl {
 			// The window switches to its connecting view before the connection object exists.
 			UI_SwitchMainWindow ();
 
-			Connection = new SwitcherConnection (IPAddress.Parse (connectionIP));
+			Connection = new SwitcherConnection.SwitcherConnection (IPAddress.Parse (connectionIP));
 			Connection.ConnectionStateChanged += SwitcherConnection_OnStateChanged;
 			Connection.SettingsUpdated += SwitcherConnection_OnSettingsUpdated;
 			Connection.LEDStateChanged += SwitcherConnection_OnLEDsChanged;

@@ -30,19 +30,12 @@ namespace SwitcherControl
         /// Session with the switcher. WasConnected records that a session had been established, so
         /// a later loss can be told apart from never having connected.
         /// </summary>
-        private SwitcherConnection Connection;
+        private SwitcherConnection.SwitcherConnection Connection;
         private bool WasConnected = false;
         /// <summary>
-        /// Coarse state of the connection, kept so that only one connection operation runs at a
-        /// time and a disconnect can be requested while one is busy.
+        /// Coarse state of the connection: ready, connecting, connected or failed.
         /// </summary>
-        enum ConnectionState
-        {
-            Free,
-            Busy,
-            Disconnect
-        }
-        ConnectionState connectionState = ConnectionState.Free;
+        ConnectionState connectionState = ConnectionState.ReadyToConnect;
         /// <summary>
         /// Volatile because it is set on the UI thread and polled by the secondary interface
         /// thread, which must see the change without caching it.

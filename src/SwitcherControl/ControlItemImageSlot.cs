@@ -1,0 +1,36 @@
+namespace SwitcherControl
+{
+	/// <summary>
+	/// One media slot of the switcher (a still or a logo), with the progress of a transfer to it.
+	/// </summary>
+	public class ControlItemImageSlot : ControlItem
+	{
+		public int Index { get; private set; }
+		public string Label { get; private set; }
+		public bool IsLogo { get; private set; }
+		public bool IsEmpty { get; private set; }
+
+		private bool _isLoading;
+		private int _loadPercent;
+
+		public ControlItemImageSlot(int index, string label, bool isLogo, bool isEmpty)
+		{
+			Index = index;
+			Label = label;
+			IsLogo = isLogo;
+			IsEmpty = isEmpty;
+		}
+
+		public bool IsLoading
+		{
+			get { return _isLoading; }
+			set { Set(ref _isLoading, value); }
+		}
+
+		public int LoadPercent
+		{
+			get { return _loadPercent; }
+			set { Set(ref _loadPercent, value); }
+		}
+	}
+}
