@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace NsEventSaveLoad
+namespace nsEventSaveLoad
 {
     //*****************
     // Individual event control with save and recall buttons; confirmation of event label and save/recall

@@ -1,3 +1,5 @@
+using System.Windows.Media.Imaging;
+
 namespace SwitcherControl
 {
 	/// <summary>
@@ -12,6 +14,7 @@ namespace SwitcherControl
 
 		private bool _isLoading;
 		private int _loadPercent;
+		private BitmapSource _thumbnail;
 
 		public ControlItemImageSlot(int index, string label, bool isLogo, bool isEmpty)
 		{
@@ -31,6 +34,15 @@ namespace SwitcherControl
 		{
 			get { return _loadPercent; }
 			set { Set(ref _loadPercent, value); }
+		}
+
+		/// <summary>
+		/// The slot's image as last written or read back; null while unknown.
+		/// </summary>
+		public BitmapSource Thumbnail
+		{
+			get { return _thumbnail; }
+			set { Set(ref _thumbnail, value); }
 		}
 	}
 }

@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using nsSwitcherEvent;
 using nsTextValuePair;
 using SwitcherControl.Properties;
 
@@ -201,6 +200,7 @@ namespace SwitcherControl {
 			Connection.LEDStateChanged += SwitcherConnection_OnLEDsChanged;
 			Connection.MemoryIOEvent += SwitcherConnection_OnMemoryOperationEvent;
 			Connection.HandlePosChanged += SwitcherConnection_OnHandlePosChanged;
+			Connection.RemoteButtonPressed += (s, e) => Dispatcher.BeginInvoke (new Action (() => Remote_ButtonPressed (e.Action)));
 
 			Connection.Start ();
 		}
@@ -589,6 +589,8 @@ namespace SwitcherControl {
 		}
 
 		private void Window_OnContentRendered (object sender, EventArgs e) {
+			Player_OnWindowContentRendered();
+
 			if (ConnectCheckboxAuto.IsChecked == true) {
 				SwitcherConnection_Connect ();
 			}

@@ -127,7 +127,7 @@ namespace SwitcherControl
             }
             ConnectCheckboxAuto.IsChecked = Settings.Default.AutoConnect;
 
-            Tab_Playout_Init();
+            Player_OnInitialize();
             Tab_MultiViewer_Init();
             Tab_PTZ_Init();
             Tab_Events_Init();

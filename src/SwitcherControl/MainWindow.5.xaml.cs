@@ -47,6 +47,8 @@ namespace SwitcherControl
             // cannot rely on a named field to find the element that raised them.
             var imageMinimize = new Image();
             imageMinimize.MouseLeftButtonDown += WindowTitle_Button_Minimize_OnMouseLeftButtonDown;
+            var imageRestore = new Image();
+            imageRestore.MouseLeftButtonDown += WindowTitle_Button_Restore_OnMouseLeftButtonDown;
             var panelClose = new DockPanel();
             panelClose.MouseLeftButtonDown += WindowTitle_Button_Close_OnMouseLeftButtonDown;
 
@@ -123,7 +125,7 @@ namespace SwitcherControl
             ButtonSync = Named(new Button(), "ButtonSync");
             ButtonSync.Click += Playout_Button_Sync_OnClick;
             ButtonSettings = Named(new Button(), "ButtonSettings");
-            ButtonSettings.Click += Playout_Button_Settings_Click;
+            ButtonSettings.Click += (s, e) => Player_OnChangeSettings();
             RightPane = Named(new DockPanel(), "RightPane");
             PlayControls = Named(new Grid(), "PlayControls");
             // Each transport button is paired with a separately named Image, so its icon can be
@@ -743,6 +745,8 @@ namespace SwitcherControl
             buttonPipLoad.Click += Pip_Button_Load_OnClick;
             var buttonPipDefault = new Button();
             buttonPipDefault.Click += Pip_Button_Default_OnClick;
+            var buttonPipExport = new Button();
+            buttonPipExport.Click += Pip_Button_Export_OnClick;
             var buttonPipCopy = new Button();
             buttonPipCopy.Click += Pip_Button_Copy_OnClick;
 

@@ -8,13 +8,9 @@ using System.Windows.Media.Effects;
 using NLog;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
-using TSL_ControlPanelDisplay;
 
-using Common.Hardware;
-using Common.Display;
 
 using SwitcherControl.Properties;
-using Common.Utility;
 
 
 namespace SwitcherControl

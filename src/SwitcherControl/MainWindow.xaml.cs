@@ -6,7 +6,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Runtime.InteropServices;
 using System.Threading;
-using SwitcherControl.nsVideoStreamReceiver;
+using nsVideoStreamReceiver;
 using System.Windows.Interop;
 using Xceed.Wpf.Toolkit;
 using nVLC.Declarations;

@@ -125,7 +125,8 @@ namespace SwitcherConnection
 	}
 
 	/// <summary>
-	/// Positions of the three logo boxes, in 8-pixel steps (see LogoCanvas).
+	/// Positions of the three logo boxes, in 8-pixel steps (see LogoCanvas), and the logo slot
+	/// each of the first two shows.
 	/// </summary>
 	public class LogoSettings
 	{
@@ -133,6 +134,7 @@ namespace SwitcherConnection
 		{
 			public int PosX { get; set; }
 			public int PosY { get; set; }
+			public int Slot { get; set; }
 		}
 
 		public Logo[] Logos { get; private set; } = { new Logo(), new Logo(), new Logo() };

@@ -37,7 +37,7 @@ namespace SwitcherConnection
 	/// Progress of a media, label or thumbnail transfer: Type names the transfer, ProgressEvent its
 	/// state (Completed or Aborted at its end).
 	/// </summary>
-	public class MemoryOperationEventArgs : EventArgs
+	public partial class MemoryOperationEventArgs : EventArgs
 	{
 		public enum EventType
 		{
@@ -62,7 +62,7 @@ namespace SwitcherConnection
 	/// <summary>
 	/// Session with one switcher. Events may be raised from any thread.
 	/// </summary>
-	public class SwitcherConnection
+	public partial class SwitcherConnection
 	{
 		private const int OutputCount = 6;
 		private const int OutputAuxCount = 3;
