@@ -673,9 +673,9 @@ namespace SwitcherControl
 		{
 			Button button = (Button)sender;
 			Playlist playlist = (Playlist)button.DataContext;
-			// The playlist is removed only when the question box returns DialogResult.None. The
-			// box is anchored at the button's top-right corner.
-			if (MessageBoxQuestion.Show(this, string.Format(Properties.Resources.String_Deleteplaylist, playlist.Name), false, button.PointToScreen(new Point(button.ActualWidth, 0))) == System.Windows.Forms.DialogResult.None)
+			// The playlist is removed only when the answer is Yes. The box is anchored at the
+			// button's top-right corner.
+			if (MessageBoxQuestion.Show(this, string.Format(Properties.Resources.String_Deleteplaylist, playlist.Name), false, button.PointToScreen(new Point(button.ActualWidth, 0))) == MessageBoxQuestionResult.Yes)
 			{
 				Playlists.Remove(playlist);
 				Save();

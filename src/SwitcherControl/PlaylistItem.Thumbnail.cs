@@ -1,0 +1,34 @@
+using System;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+namespace SwitcherControl
+{
+	public partial class PlaylistItem
+	{
+		/// <summary>
+		/// The thumbnail file's picture, read anew each time and not held open, so a new snapshot
+		/// can replace it; null while there is none.
+		/// </summary>
+		public ImageSource Thumbnail
+		{
+			get
+			{
+				try
+				{
+					BitmapImage image = new BitmapImage();
+					image.BeginInit();
+					image.CacheOption = BitmapCacheOption.OnLoad;
+					image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+					image.UriSource = new Uri(ThumbnailFileName);
+					image.EndInit();
+					return image;
+				}
+				catch
+				{
+					return null;
+				}
+			}
+		}
+	}
+}
