@@ -7,5 +7,13 @@ namespace SwitcherControl
 	/// </summary>
 	public partial class App : Application
 	{
+		/// <summary>
+		/// Opens the main window, which becomes the application's main window.
+		/// </summary>
+		protected override void OnStartup(StartupEventArgs e)
+		{
+			base.OnStartup(e);
+			new MainWindow().Show();
+		}
 	}
 }
