@@ -1,4 +1,4 @@
-namespace NsPTZConfigure {
+namespace nsPTZConfigure {
     using System;
     using System.Windows;
     using System.Windows.Controls;

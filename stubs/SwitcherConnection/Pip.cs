@@ -45,7 +45,7 @@ namespace SwitcherConnection
 		}
 	}
 
-	public class PipPresetWindow
+	public partial class PipPresetWindow
 	{
 		public int Input { get; set; }
 		/// <summary>
