@@ -9,10 +9,9 @@ using System.Threading;
 using SwitcherControl.nsVideoStreamReceiver;
 using System.Windows.Interop;
 using Xceed.Wpf.Toolkit;
-using nVLC.Declarations;
-using Declarations = nVLC.Declarations;
-using Media = nVLC.Declarations.Media;
-using Players = nVLC.Declarations.Players;
+using Declarations;
+using Media = Declarations.Media;
+using Players = Declarations.Players;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 

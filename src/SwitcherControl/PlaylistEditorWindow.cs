@@ -17,7 +17,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml;
 using Xceed.Wpf.Toolkit;
-using Xceed.Wpf.Toolkit.Primitives;
 
 namespace SwitcherControl
 {
