@@ -1,4 +1,3 @@
-using Helpers;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,7 +9,6 @@ using nsJoystickControl;
 using nsHorizontalThumbControl;
 using System.Collections.ObjectModel;
 using nsTextValuePair;
-using nsTextBoxControl;
 
 namespace nsPTZControl
 {
