@@ -18,10 +18,6 @@ using System.Windows.Forms.Integration;
 using WinForms = System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using Xceed.Wpf.Toolkit;
-using Xceed.Wpf.Toolkit.Primitives;
-using Xceed.Wpf.Toolkit.PropertyGrid;
-using Xceed.Wpf.Toolkit.PropertyGrid.Converters;
-using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 using Declarations;
 using Declarations.Players;
 using Implementation;
@@ -673,9 +669,9 @@ namespace SwitcherControl
 		{
 			Button button = (Button)sender;
 			Playlist playlist = (Playlist)button.DataContext;
-			// The playlist is removed only when the question box returns DialogResult.None. The
-			// box is anchored at the button's top-right corner.
-			if (MessageBoxQuestion.Show(this, string.Format(Properties.Resources.String_Deleteplaylist, playlist.Name), false, button.PointToScreen(new Point(button.ActualWidth, 0))) == System.Windows.Forms.DialogResult.None)
+			// The playlist is removed only when the answer is Yes. The box is anchored at the
+			// button's top-right corner.
+			if (MessageBoxQuestion.Show(this, string.Format(Properties.Resources.String_Deleteplaylist, playlist.Name), false, button.PointToScreen(new Point(button.ActualWidth, 0))) == MessageBoxQuestionResult.Yes)
 			{
 				Playlists.Remove(playlist);
 				Save();
