@@ -66,12 +66,12 @@ namespace SwitcherControl
                 At(TabControlLeftTop, 0, 0), At(WindowPanel, 1, 0), At(TabControlRightTop, 0, 1), At(TabControlRightBottom, 1, 1));
             Layout_Playout();
             Tab(TabControlLeftTop, "Multiviewer", imageMultiViewer, controlTabMV);
-            Tab(TabControlLeftTop, "PTZ", Row(
+            Tab(TabControlLeftTop, "PTZ", Scrolled(Row(
                 Layout_Camera(PTZControl1, PTZConfigure1, PTZConfigureButton1),
                 Layout_Camera(PTZControl2, PTZConfigure2, PTZConfigureButton2),
                 Layout_Camera(PTZControl3, PTZConfigure3, PTZConfigureButton3),
                 Layout_Camera(PTZControl4, PTZConfigure4, PTZConfigureButton4),
-                Layout_Camera(PTZControl5, PTZConfigure5, PTZConfigureButton5)));
+                Layout_Camera(PTZControl5, PTZConfigure5, PTZConfigureButton5))));
             Layout_Media();
             Tab(TabControlLeftTop, "Events", Column(Event1, Event2, Event3, Event4, Event5, Event6, Event7, Event8));
             Layout_ControlPanel();
@@ -241,7 +241,7 @@ namespace SwitcherControl
                 btn_xl609, btn_xl610, btn_xl611, btn_xl612, btn_xl613, btn_xl614, btn_xl615, btn_xl616, btn_xl617 })
             {
                 int row = key.Name[key.Name.Length - 3] - '1';
-                Place(PanelGrid, At(Sized(key, 48, 32), row, columns[row]++));
+                Place(PanelGrid, At(Sized(key, 36, 28), row, columns[row]++));
             }
             // The lock is a Grid with a background, so that it takes the clicks
             var gridPanelLock = Place((Grid)LayoutLocals["gridPanelLock"], Row(Sized(controlPanelLockImage, 24, 24), controlPanelLockText));
@@ -276,15 +276,16 @@ namespace SwitcherControl
             }
             TextPipPreciseControlInfo.Text = "The arrow keys move the selected window step by step.";
             TextPipPreciseControlInfo.Visibility = Visibility.Hidden;
-            Tab(TabControlRightTop, "PiP", Column(
-                Row(ComboBoxPipNo, Caption(PipEnableCheckBox, "Enabled"), ComboBoxPipPreset, Label("Background"), ComboBoxPipBackground),
-                Row(Layout_PipWindow(1, PipGrid1, PipTitle1, PipEnabled1, PipLocked1, PipInputLabel1, PipInput1, PipBorder1, PipBorderWidth1, PipColorLabel1, PipBorderColor1, PipCrop1),
+            var windows = Place(new WrapPanel { Width = 540 },
+                    Layout_PipWindow(1, PipGrid1, PipTitle1, PipEnabled1, PipLocked1, PipInputLabel1, PipInput1, PipBorder1, PipBorderWidth1, PipColorLabel1, PipBorderColor1, PipCrop1),
                     Layout_PipWindow(2, PipGrid2, PipTitle2, PipEnabled2, PipLocked2, PipInputLabel2, PipInput2, PipBorder2, PipBorderWidth2, PipColorLabel2, PipBorderColor2, PipCrop2),
                     Layout_PipWindow(3, PipGrid3, PipTitle3, PipEnabled3, PipLocked3, PipInputLabel3, PipInput3, PipBorder3, PipBorderWidth3, PipColorLabel3, PipBorderColor3, PipCrop3),
-                    Layout_PipWindow(4, PipGrid4, PipTitle4, PipEnabled4, PipLocked4, PipInputLabel4, PipInput4, PipBorder4, PipBorderWidth4, PipColorLabel4, PipBorderColor4, PipCrop4)),
+                    Layout_PipWindow(4, PipGrid4, PipTitle4, PipEnabled4, PipLocked4, PipInputLabel4, PipInput4, PipBorder4, PipBorderWidth4, PipColorLabel4, PipBorderColor4, PipCrop4));
+            Tab(TabControlRightTop, "PiP", Scrolled(Row(Column(
+                Row(ComboBoxPipNo, Caption(PipEnableCheckBox, "Enabled"), ComboBoxPipPreset, Label("Background"), ComboBoxPipBackground), windows,
                 Row(Caption(LayoutLocals["buttonPipSave"], Properties.Resources.Form_Save), Caption(LayoutLocals["buttonPipLoad"], Properties.Resources.Form_Load),
                     Caption(LayoutLocals["buttonPipDefault"], "Default"), Caption(copy, "Copy from...")),
-                TextPipPreciseControlInfo, Sized(CanvasPiP, 480, 270)));
+                TextPipPreciseControlInfo), Sized(CanvasPiP, 384, 216))));
         }
 
         /// <summary>
@@ -444,7 +445,8 @@ namespace SwitcherControl
                 textBoxMultiViewLabel13, textBoxMultiViewLabel14 };
             animationMultiViewSaving.Child = new TextBlock { Text = "Saving..." };
             animationMultiViewSaving.Visibility = Visibility.Hidden;
-            Place(GridSettingsMultiViewLabels, Column(Column(labels.Select((label, i) => Labeled("Label " + (i + 1), Sized(label, 200, double.NaN))).ToArray()),
+            var labelRows = labels.Select((label, i) => Labeled("Label " + (i + 1), Sized(label, 200, double.NaN))).ToArray();
+            Place(GridSettingsMultiViewLabels, Column(Row(Column(labelRows.Take(7).ToArray()), Column(labelRows.Skip(7).ToArray())),
                 Row(Caption(buttonMultiViewDefault, "Default"), Caption(buttonMultiViewSave, Properties.Resources.Form_Save), Sized(animationMultiViewSaving, double.NaN, 20))));
             Tab(TabControlSettings, "Multiviewer labels", GridSettingsMultiViewLabels);
 
@@ -464,7 +466,7 @@ namespace SwitcherControl
                 Labeled("Channel 1 source", Bind(comboReplayChannelSource1, "ChannelSource1")), Labeled("Channel 2 source", Bind(comboReplayChannelSource2, "ChannelSource2")),
                 Labeled("Channel 3 source", Bind(comboReplayChannelSource3, "ChannelSource3")), Labeled("Channel 4 source", Bind(comboReplayChannelSource4, "ChannelSource4")),
                 Labeled("Auto return", Bind(comboReplayAutoReturnTransition, "AutoReturnTransition", "Off", "On"))));
-            Tab(TabControlSettings, "Replay", new ScrollViewer { Content = controlReplaySettings, VerticalScrollBarVisibility = ScrollBarVisibility.Auto });
+            Tab(TabControlSettings, "Replay", Scrolled(controlReplaySettings));
 
             Place(controlMiscFactorySettings, Row(Label("Restore the factory settings?"),
                 Caption(LayoutLocals["buttonFactorySettingsYes"], Properties.Resources.Form_Yes), Caption(LayoutLocals["buttonFactorySettingsNo"], Properties.Resources.Form_No)));
@@ -543,6 +545,11 @@ namespace SwitcherControl
             else
                 (element as ContentControl).Content = content;
             return element;
+        }
+
+        private static ScrollViewer Scrolled(UIElement content)
+        {
+            return new ScrollViewer { Content = content, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
         }
 
         private static T Sized<T>(T element, double width, double height) where T : FrameworkElement
