@@ -62,7 +62,7 @@ namespace SwitcherConnection
 	/// <summary>
 	/// Session with one switcher. Events may be raised from any thread.
 	/// </summary>
-	public class SwitcherConnection
+	public partial class SwitcherConnection
 	{
 		private const int OutputCount = 6;
 		private const int OutputAuxCount = 3;
@@ -71,10 +71,10 @@ namespace SwitcherConnection
 		private const int SourceStillCount = 13;
 
 		public event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
-#pragma warning disable 67 // raised by the device on changes of its own, which the simulation never makes
 		public event EventHandler SettingsUpdated;
 		public event EventHandler LEDStateChanged;
 		public event EventHandler<MemoryOperationEventArgs> MemoryIOEvent;
+#pragma warning disable 67 // raised by the device on changes of its own, which the simulation never makes
 		public event EventHandler HandlePosChanged;
 #pragma warning restore 67
 
@@ -138,13 +138,6 @@ namespace SwitcherConnection
 		{
 			IsStopped = true;
 		}
-
-		/// <summary>
-		/// A control panel key code, as the panel's keys send them. The simulation has no panel
-		/// logic, so it is accepted and does nothing.
-		/// </summary>
-		public void SendKeyCode(int code)
-		{ }
 
 		/// <summary>
 		/// Sets the switcher's clock to this PC's time; the simulated switcher uses the PC clock.
