@@ -23,10 +23,19 @@ namespace SwitcherControl
         {
             ControlPanel_Collect(panelGrid);
 
+            // The keys and lamps are numbered in panel order from 1: a key sends its number and
+            // shows the lamp of the same number; the indicators' lamps follow the keys.
+            int code = 0;
             foreach (PanelButton button in ControlPanelButtons)
             {
+                button.KeyCode = ++code;
+                button.LEDCode = (byte)code;
                 button.Pressed += ControlPanel_Button_OnPressed;
                 button.Released += ControlPanel_Button_OnReleased;
+            }
+            foreach (PanelIndicator indicator in ControlPanelIndicators)
+            {
+                indicator.LEDCode = (byte)++code;
             }
 
             // The transition group 5xx holds just the two transition keys.
