@@ -7,13 +7,11 @@ namespace SwitcherControl
         #region Logo
 
         /// <summary>
-        /// The canvas shows the 1920x1080 frame at a quarter of its size. Its logo selectors are
-        /// bound to the logo slots in Tab_Media_Init.
+        /// The canvas has its size from the layout. Its logo selectors are bound to the logo slots
+        /// in Tab_Media_Init.
         /// </summary>
         private void Tab_Logo_Init()
         {
-            CanvasLogo.Width = LogoCanvas.ScreenWidth / 4;
-            CanvasLogo.Height = LogoCanvas.ScreenHeight / 4;
             CanvasLogo.Initialize();
 
             CanvasLogo.MoveComplete += Logo_OnMoveComplete;

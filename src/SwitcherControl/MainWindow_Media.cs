@@ -216,7 +216,7 @@ namespace SwitcherControl
             slot.IsLoading = true;
             TabMedia_UpdateThumbnailButtons();
 
-            Connection.UploadMedia(mediaType, slot.Index, data);
+            Connection.WriteMedia(mediaType, slot.Index, data);
         }
 
         private void TabMedia_MemoryOperationEvent(SwitcherConnection.MemoryOperationEventArgs e)
@@ -253,7 +253,7 @@ namespace SwitcherControl
             TabMedia_IsLoadingThumbnails = true;
             TabMedia_LoadingThumbnailsStep = 0;
             TabMedia_UpdateThumbnailButtons();
-            TabMedia_LoadingThumbnailsBuf = Connection.DownloadMedia(MediaTypeReadThumbnail, TabMedia_LoadingThumbnailsStep);
+            TabMedia_LoadingThumbnailsBuf = Connection.BeginReadMedia(MediaTypeReadThumbnail, TabMedia_LoadingThumbnailsStep);
         }
 
         private void TabMedia_Button_Thumbnails_Cancel_OnClick(object sender, RoutedEventArgs e)
@@ -278,7 +278,7 @@ namespace SwitcherControl
 
                 if (Connection != null && TabMedia_LoadingThumbnailsStep < MediaSlotsStills.Length)
                 {
-                    TabMedia_LoadingThumbnailsBuf = Connection.DownloadMedia(MediaTypeReadThumbnail, TabMedia_LoadingThumbnailsStep);
+                    TabMedia_LoadingThumbnailsBuf = Connection.BeginReadMedia(MediaTypeReadThumbnail, TabMedia_LoadingThumbnailsStep);
                     return;
                 }
 

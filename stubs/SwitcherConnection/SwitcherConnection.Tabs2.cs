@@ -1,9 +1,7 @@
-// Stand-in for the switcher device and its connection library: the logo settings, the media memory
-// (stills and logo slots, written from files, read back as thumbnails) and the remote control
-// buttons. The simulated switcher keeps the media in memory; a transfer runs on another thread and
-// reports its progress through MemoryIOEvent as the device does.
+// Stand-in for the switcher device (continued): the logo settings, the transfers of the media
+// memory (each runs on another thread and reports its progress through MemoryIOEvent, as the device
+// does; stills read back as thumbnails) and the remote control buttons.
 using System;
-using System.Collections.Generic;
 using System.Threading;
 
 namespace SwitcherConnection
@@ -47,10 +45,6 @@ namespace SwitcherConnection
 
 		public LogoSettings LogoSettings { get; private set; } = new LogoSettings();
 
-		/// <summary>
-		/// Media held by the switcher, by media type and slot.
-		/// </summary>
-		private readonly Dictionary<Tuple<int, int>, byte[]> Media = new Dictionary<Tuple<int, int>, byte[]>();
 		private volatile bool MemoryAbortRequested = false;
 
 		/// <summary>
@@ -60,33 +54,16 @@ namespace SwitcherConnection
 		{ }
 
 		/// <summary>
-		/// Writes an image file's data into a slot of the given media type (0 stills, 1 logo).
-		/// Progress follows as UploadMedia events, ending in Completed or Aborted.
+		/// Reads a media slot from another thread into the buffer it returns, which is complete
+		/// when the read reports Completed. A thumbnail read (4) reads the still held in the slot
+		/// and reports DownloadMediaThumbnails; an empty slot gives an empty buffer.
 		/// </summary>
-		public void UploadMedia(int mediaType, int slot, byte[] data)
+		public byte[] BeginReadMedia(int mediaType, int slot)
 		{
-			byte[] memory = new byte[data.Length];
-			MemoryTransfer(MemoryOperationEventArgs.EventType.UploadMedia, data, memory, () =>
-			{
-				lock (Media)
-					Media[Tuple.Create(mediaType, slot)] = memory;
-			});
-		}
-
-		/// <summary>
-		/// Reads a slot of the given media type; a thumbnail read (4) answers with the still held in
-		/// that slot, empty when there is none. Returns the buffer the read fills: it is complete
-		/// when DownloadMediaThumbnails (or DownloadMedia) reports Completed.
-		/// </summary>
-		public byte[] DownloadMedia(int mediaType, int slot)
-		{
-			byte[] data;
-			lock (Media)
-				Media.TryGetValue(Tuple.Create((mediaType == MediaTypeReadThumbnail) ? MediaTypeStills : mediaType, slot), out data);
-			data = data ?? new byte[0];
-
+			bool isThumbnail = (mediaType == MediaTypeReadThumbnail);
+			byte[] data = ReadMedia(isThumbnail ? MediaTypeStills : mediaType, slot) ?? new byte[0];
 			byte[] buffer = new byte[data.Length];
-			MemoryTransfer((mediaType == MediaTypeReadThumbnail) ? MemoryOperationEventArgs.EventType.DownloadMediaThumbnails : MemoryOperationEventArgs.EventType.DownloadMedia, data, buffer, null);
+			MemoryTransfer(isThumbnail ? MemoryOperationEventArgs.EventType.DownloadMediaThumbnails : MemoryOperationEventArgs.EventType.DownloadMedia, data, buffer, null);
 			return buffer;
 		}
 
