@@ -549,6 +549,9 @@ namespace SwitcherControl
             var imageMinimize = new Image();
             imageMinimize.MouseLeftButtonDown += WindowTitle_Button_Minimize_OnMouseLeftButtonDown;
             LayoutLocals[nameof(imageMinimize)] = imageMinimize;
+            var imageRestore = new Image();
+            imageRestore.MouseLeftButtonDown += WindowTitle_Button_Restore_OnMouseLeftButtonDown;
+            LayoutLocals[nameof(imageRestore)] = imageRestore;
             var panelClose = new DockPanel();
             panelClose.MouseLeftButtonDown += WindowTitle_Button_Close_OnMouseLeftButtonDown;
             LayoutLocals[nameof(panelClose)] = panelClose;
@@ -633,7 +636,7 @@ namespace SwitcherControl
             ButtonSync = Named(new Button(), "ButtonSync");
             ButtonSync.Click += Playout_Button_Sync_OnClick;
             ButtonSettings = Named(new Button(), "ButtonSettings");
-            ButtonSettings.Click += Playout_Button_Settings_Click;
+            ButtonSettings.Click += (s, e) => Player_OnChangeSettings();
             RightPane = Named(new DockPanel(), "RightPane");
             PlayControls = Named(new Grid(), "PlayControls");
             // Each transport button is paired with a separately named Image, so its icon can be
@@ -1265,6 +1268,9 @@ namespace SwitcherControl
             var buttonPipDefault = new Button();
             buttonPipDefault.Click += Pip_Button_Default_OnClick;
             LayoutLocals[nameof(buttonPipDefault)] = buttonPipDefault;
+            var buttonPipExport = new Button();
+            buttonPipExport.Click += Pip_Button_Export_OnClick;
+            LayoutLocals[nameof(buttonPipExport)] = buttonPipExport;
             var buttonPipCopy = new Button();
             buttonPipCopy.Click += Pip_Button_Copy_OnClick;
             LayoutLocals[nameof(buttonPipCopy)] = buttonPipCopy;

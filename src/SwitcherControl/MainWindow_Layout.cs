@@ -47,9 +47,10 @@ namespace SwitcherControl
             SizeMovePanel.Cursor = Cursors.SizeAll;
             ControlDisconnect.Source = Picture(Properties.Resources.Form_Disconnect);
             ((Image)LayoutLocals["imageMinimize"]).Source = Picture(Properties.Resources.Form_Minimize);
+            ((Image)LayoutLocals["imageRestore"]).Source = Picture("Maximize");
             var panelClose = Place((DockPanel)LayoutLocals["panelClose"], new TextBlock { Text = Properties.Resources.Form_Close });
             panelClose.Background = Brushes.Transparent;
-            var titleButtons = Row(ControlDisconnect, LayoutLocals["imageMinimize"], panelClose);
+            var titleButtons = Row(ControlDisconnect, LayoutLocals["imageMinimize"], LayoutLocals["imageRestore"], panelClose);
             titleButtons.HorizontalAlignment = HorizontalAlignment.Right;
             Place(GridWindowTitle, Place(SizeMovePanel, controlWindowTitle), titleButtons);
 
@@ -212,7 +213,8 @@ namespace SwitcherControl
                 Bound(typeof(TextBlock), TextBlock.TextProperty, "Label"));
             var loading = Bound(typeof(ProgressBar), RangeBase.ValueProperty, "LoadPercent", 60);
             loading.SetBinding(VisibilityProperty, new Binding("IsLoading") { Converter = new BooleanToVisibilityConverter() });
-            controlMediaStills.ItemTemplate = controlMediaLogo.ItemTemplate = RowTemplate(Bound(typeof(TextBlock), TextBlock.TextProperty, "Label", 40), loading);
+            controlMediaStills.ItemTemplate = controlMediaLogo.ItemTemplate = RowTemplate(Bound(typeof(TextBlock), TextBlock.TextProperty, "Label", 40),
+                Bound(typeof(Image), Image.SourceProperty, "Thumbnail", 96), loading);
             Tab(TabControlMedia, "Stills", Place(Lines(new Grid(), 1, 2, new GridLength(1, GridUnitType.Star)), At(listFilesStills, 0, 0), At(controlMediaStills, 0, 1)));
             Tab(TabControlMedia, "Logo", Place(Lines(new Grid(), 1, 2, new GridLength(1, GridUnitType.Star)), At(listFilesLogo, 0, 0), At(controlMediaLogo, 0, 1)));
             animationMediaThumbnailsLoad.Child = new TextBlock { Text = "Loading..." };
@@ -284,7 +286,7 @@ namespace SwitcherControl
             Tab(TabControlRightTop, "PiP", Scrolled(Row(Column(
                 Row(ComboBoxPipNo, Caption(PipEnableCheckBox, "Enabled"), ComboBoxPipPreset, Label("Background"), ComboBoxPipBackground), windows,
                 Row(Caption(LayoutLocals["buttonPipSave"], Properties.Resources.Form_Save), Caption(LayoutLocals["buttonPipLoad"], Properties.Resources.Form_Load),
-                    Caption(LayoutLocals["buttonPipDefault"], "Default"), Caption(copy, "Copy from...")),
+                    Caption(LayoutLocals["buttonPipDefault"], "Default"), Caption(copy, "Copy from..."), Caption(LayoutLocals["buttonPipExport"], Properties.Resources.Form_Export)),
                 TextPipPreciseControlInfo), Sized(CanvasPiP, 384, 216))));
         }
 

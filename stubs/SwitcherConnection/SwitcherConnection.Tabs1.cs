@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using System.Xml.Linq;
 
 namespace SwitcherConnection
@@ -117,18 +116,20 @@ namespace SwitcherConnection
 
 		#region Media memory
 		/// <summary>
-		/// Writes one media slot. The transfer ends from another thread with a MemoryIOEvent
-		/// (DownloadLabels for the multiviewer labels, DownloadMedia otherwise).
+		/// Writes one media slot. The transfer reports its progress and its end from another thread
+		/// with MemoryIOEvent (DownloadLabels for the multiviewer labels, DownloadMedia otherwise).
 		/// </summary>
 		public void WriteMedia(int mediaType, int slot, byte[] data)
 		{
-			lock (MediaMemory)
-			{
-				MediaMemory[(mediaType << 16) + slot] = data;
-			}
 			var type = (mediaType == MediaTypeMultiViewLabels) ? MemoryOperationEventArgs.EventType.DownloadLabels : MemoryOperationEventArgs.EventType.DownloadMedia;
-			ThreadPool.QueueUserWorkItem(state =>
-				MemoryIOEvent?.Invoke(this, new MemoryOperationEventArgs(type, MemoryOperationEventArgs.EventType.Completed)));
+			byte[] memory = new byte[data.Length];
+			MemoryTransfer(type, data, memory, () =>
+			{
+				lock (MediaMemory)
+				{
+					MediaMemory[(mediaType << 16) + slot] = memory;
+				}
+			});
 		}
 
 		/// <summary>

@@ -37,7 +37,7 @@ namespace SwitcherConnection
 	/// Progress of a media, label or thumbnail transfer: Type names the transfer, ProgressEvent its
 	/// state (Completed or Aborted at its end).
 	/// </summary>
-	public class MemoryOperationEventArgs : EventArgs
+	public partial class MemoryOperationEventArgs : EventArgs
 	{
 		public enum EventType
 		{
