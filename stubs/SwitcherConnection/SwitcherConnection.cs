@@ -80,6 +80,7 @@ namespace SwitcherConnection
 
 		private readonly IPAddress Address;
 		private volatile bool IsStopped = false;
+		private volatile bool IsConnected = false;
 
 		private readonly int[] OutputSelection = new int[OutputCount];
 		private readonly int[] OutputAuxSelection = new int[OutputAuxCount];
@@ -127,16 +128,25 @@ namespace SwitcherConnection
 			ThreadPool.QueueUserWorkItem(state =>
 			{
 				if (!IsStopped)
+				{
+					IsConnected = true;
 					ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(true, ConnectionError.NoResponse));
+				}
 			});
 		}
 
 		/// <summary>
-		/// Ends the session. It raises no event: the caller knows it disconnected.
+		/// Ends the session. A session that was connected reports its end through
+		/// ConnectionStateChanged, as a dropped link does; that takes the window back to its connect view.
 		/// </summary>
 		public void Stop()
 		{
 			IsStopped = true;
+			if (IsConnected)
+			{
+				IsConnected = false;
+				ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(false, ConnectionError.NoResponse));
+			}
 		}
 
 		/// <summary>
