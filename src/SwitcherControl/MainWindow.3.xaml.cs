@@ -281,9 +281,8 @@ namespace SwitcherControl
             }
 
             controlOutputSettings.ItemsSource = settings;
-            // The 4K state is read from output 3 but passed with index 5.
-            // OutputSettings_Update4KMode only acts on index 3, so this call changes nothing.
-            OutputSettings_Update4KMode(5, settings[3].VideoFormat == 1);
+            // The 4K state of output 3, the HDMI output.
+            OutputSettings_Update4KMode(3, settings[3].VideoFormat == 1);
             OutputSettings_ProcessEvents = true;
         }
 
@@ -299,14 +298,13 @@ namespace SwitcherControl
 
         private void OutputSettings_Update4KMode(int index, bool b4K)
         {
-            // Only index 3 has 4K handling. Its row in OutputMatrixInidicators is compared
-            // directly to the index rather than to index + 10.
+            // Only index 3 has 4K handling. Its lamps sit in grid row index + 10.
             if (index == 3)
             {
                 foreach (var outputMatrixInidicator in OutputMatrixInidicators)
                 {
                     // In 4K mode every lamp in that row is hidden except column 28.
-                    if (outputMatrixInidicator.Row == index && outputMatrixInidicator.Col != 28)
+                    if (outputMatrixInidicator.Row == index + 10 && outputMatrixInidicator.Col != 28)
                         outputMatrixInidicator.Visibility = b4K ? Visibility.Hidden : Visibility.Visible;
                 }
             }
