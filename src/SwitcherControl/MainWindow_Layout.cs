@@ -77,6 +77,7 @@ namespace SwitcherControl
             Tab(TabControlLeftTop, "Events", Column(Event1, Event2, Event3, Event4, Event5, Event6, Event7, Event8));
             Layout_ControlPanel();
             Layout_Pip();
+            ComboBoxLogo1Selection.DisplayMemberPath = ComboBoxLogo2Selection.DisplayMemberPath = "Label";
             Tab(TabControlRightTop, "Logo", Column(Labeled("Logo 1", ComboBoxLogo1Selection), Labeled("Logo 2", ComboBoxLogo2Selection), Sized(CanvasLogo, 480, 270)));
             Layout_PaletteTransitions();
             Tab(TabControlRightTop, "Source stills", Column(
