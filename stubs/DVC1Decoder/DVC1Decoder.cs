@@ -44,8 +44,8 @@ namespace nsDVC1Decoder
 				Free();
 				_image = Marshal.AllocHGlobal(imageSize);
 				_imageSize = imageSize;
+				Marshal.Copy(new byte[imageSize], 0, _image, imageSize);
 			}
-			Marshal.Copy(new byte[imageSize], 0, _image, imageSize);
 
 			image = _image;
 			return true;

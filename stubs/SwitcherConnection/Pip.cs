@@ -16,6 +16,22 @@ namespace SwitcherConnection
 		/// </summary>
 		public int Background { get; set; }
 		public PipPreset[] Presets { get; private set; } = Enumerable.Range(0, 4).Select(i => new PipPreset()).ToArray();
+
+		internal PipControl Copy()
+		{
+			var copy = new PipControl();
+			copy.CopyFrom(this);
+			return copy;
+		}
+
+		internal void CopyFrom(PipControl control)
+		{
+			PresetNo = control.PresetNo;
+			Enabled = control.Enabled;
+			Background = control.Background;
+			for (int i = 0; i < Presets.Length; i++)
+				Presets[i].CopyFrom(control.Presets[i]);
+		}
 	}
 
 	public class PipPreset

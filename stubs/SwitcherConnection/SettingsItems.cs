@@ -126,7 +126,7 @@ namespace SwitcherConnection
 
 	/// <summary>
 	/// Positions of the three logo boxes, in 8-pixel steps (see LogoCanvas), and the logo slot
-	/// each of the first two shows.
+	/// each of the first two shows. The boxes start apart: top left, top right and bottom right.
 	/// </summary>
 	public class LogoSettings
 	{
@@ -135,8 +135,13 @@ namespace SwitcherConnection
 			public int PosX { get; set; }
 			public int PosY { get; set; }
 			public int Slot { get; set; }
+
+			internal Logo Copy()
+			{
+				return (Logo)MemberwiseClone();
+			}
 		}
 
-		public Logo[] Logos { get; private set; } = { new Logo(), new Logo(), new Logo() };
+		public Logo[] Logos { get; private set; } = { new Logo { PosX = 18, PosY = 2 }, new Logo { PosX = 204, PosY = 2 }, new Logo { PosX = 204, PosY = 112 } };
 	}
 }

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Windows.Media;
 using System.Xml.Linq;
 
 namespace SwitcherConnection
@@ -16,10 +17,11 @@ namespace SwitcherConnection
 		private const int EventCount = 8;
 		private const int MediaTypeMultiViewLabels = 3;
 
-		private readonly byte[] LEDStates = new byte[256];
-		private readonly int[] AudioFaders = new int[AudioChannelCount];
-		private readonly string[] EventLabels = new string[EventCount];
-		private readonly Dictionary<int, byte[]> MediaMemory = new Dictionary<int, byte[]>
+		private static readonly byte[] LEDStates = new byte[256];
+		private static readonly int[] AudioFaders = new int[AudioChannelCount];
+		private static readonly EventMemory[] Events = new EventMemory[EventCount];
+		private static int SwitcherHandlePos;
+		private static readonly Dictionary<int, byte[]> MediaMemory = new Dictionary<int, byte[]>
 		{
 			{ MediaTypeMultiViewLabels << 16, DefaultMultiViewLabels() }
 		};
@@ -48,7 +50,7 @@ namespace SwitcherConnection
 		/// Position of the transition handle (T-bar). The switcher raises HandlePosChanged when its
 		/// own handle moves; a position set from here moves no handle.
 		/// </summary>
-		public int HandlePos { get; set; }
+		public int HandlePos { get { return SwitcherHandlePos; } set { SwitcherHandlePos = value; } }
 		#endregion
 
 		#region Audio mixer
@@ -65,27 +67,70 @@ namespace SwitcherConnection
 
 		#region Events
 		/// <summary>
+		/// An event memory: its label and a copy of the switcher's settings when it was saved.
+		/// </summary>
+		private class EventMemory
+		{
+			public string Label;
+			public Array[] Values;
+			public Color[] Colors;
+			public int[] Durations;
+			public PipControl[] PipControls;
+			public LogoSettings.Logo[] Logos;
+		}
+
+		/// <summary>
+		/// The settings an event holds as plain values: routing and aux, source mapping, faders,
+		/// source stills and lamps.
+		/// </summary>
+		private static Array[] EventValues()
+		{
+			return new Array[] { OutputSelection, OutputAuxSelection, VideoSourceForInput, AudioSourceForInput, AudioFaders, SwitcherSourceStillEnable, SwitcherSourceStillSlot, LEDStates };
+		}
+
+		/// <summary>
 		/// Label of a saved event memory; null while nothing is saved there.
 		/// </summary>
 		public string GetEventLabel(int index)
 		{
-			return EventLabels[index];
+			return Events[index]?.Label;
 		}
 
 		public void SaveEvent(int index, string label)
 		{
-			EventLabels[index] = label ?? "";
+			Events[index] = new EventMemory
+			{
+				Label = label ?? "",
+				Values = EventValues().Select(values => (Array)values.Clone()).ToArray(),
+				Colors = Palette.Select(entry => entry.Color).ToArray(),
+				Durations = Transitions.Select(entry => entry.Duration).ToArray(),
+				PipControls = PipControls.Select(control => control.Copy()).ToArray(),
+				Logos = LogoSettings.Logos.Select(logo => logo.Copy()).ToArray()
+			};
 		}
 
 		/// <summary>
-		/// Recalling an event changes the switcher's settings, which it reports through
-		/// SettingsUpdated. The simulated switcher keeps no snapshot, so its settings stay as
-		/// they are.
+		/// Puts the event's copy of the settings back and reports them through SettingsUpdated,
+		/// and the lamps through LEDStateChanged. An empty event memory changes nothing.
 		/// </summary>
 		public void LoadEvent(int index)
 		{
-			if (EventLabels[index] != null)
-				SettingsUpdated?.Invoke(this, EventArgs.Empty);
+			EventMemory saved = Events[index];
+			if (saved == null)
+				return;
+			Array[] values = EventValues();
+			for (int i = 0; i < values.Length; i++)
+				Array.Copy(saved.Values[i], values[i], values[i].Length);
+			for (int i = 0; i < Palette.Length; i++)
+				Palette[i].Color = saved.Colors[i];
+			for (int i = 0; i < Transitions.Length; i++)
+				Transitions[i].Duration = saved.Durations[i];
+			for (int i = 0; i < PipControls.Length; i++)
+				PipControls[i].CopyFrom(saved.PipControls[i]);
+			for (int i = 0; i < LogoSettings.Logos.Length; i++)
+				LogoSettings.Logos[i] = saved.Logos[i].Copy();
+			SettingsUpdated?.Invoke(this, EventArgs.Empty);
+			LEDStateChanged?.Invoke(this, EventArgs.Empty);
 		}
 		#endregion
 

@@ -43,7 +43,9 @@ namespace SwitcherConnection
 		public event EventHandler<RemoteButtonEventArgs> RemoteButtonPressed;
 #pragma warning restore 67
 
-		public LogoSettings LogoSettings { get; private set; } = new LogoSettings();
+		private static readonly LogoSettings SwitcherLogoSettings = new LogoSettings();
+
+		public LogoSettings LogoSettings { get { return SwitcherLogoSettings; } }
 
 		private volatile bool MemoryAbortRequested = false;
 

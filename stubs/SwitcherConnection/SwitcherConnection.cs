@@ -1,10 +1,13 @@
 // Stand-in for the switcher device and its connection library (namespace and class
-// SwitcherConnection). It simulates one switcher in memory, with no network: Start() reports the
-// session connected from another thread, setters store and getters return what was stored, and the
-// Update* calls that would send an item to the device find it already held here.
+// SwitcherConnection). It simulates one switcher in memory, which answers at an address of this
+// machine: Start() reports the session connected from another thread, setters store and getters
+// return what was stored, and the Update* calls that would send an item to the device find it
+// already held here. The switcher's state is kept for the program's run; each connection is a
+// session of its own.
 using System;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading;
 using SwitcherControl;
@@ -69,6 +72,10 @@ namespace SwitcherConnection
 		private const int InputCount = 11;
 		private const int MappedInputCount = 16;
 		private const int SourceStillCount = 13;
+		/// <summary>
+		/// How long a connection waits for an answer before it fails, in ms.
+		/// </summary>
+		private const int ResponseTimeout = 3000;
 
 		public event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
 		public event EventHandler SettingsUpdated;
@@ -82,56 +89,75 @@ namespace SwitcherConnection
 		private volatile bool IsStopped = false;
 		private volatile bool IsConnected = false;
 
-		private readonly int[] OutputSelection = new int[OutputCount];
-		private readonly int[] OutputAuxSelection = new int[OutputAuxCount];
-		private readonly int[] VideoSourceForInput = Enumerable.Range(0, MappedInputCount).ToArray();
-		private readonly int[] AudioSourceForInput = Enumerable.Range(0, MappedInputCount).ToArray();
+		// The one simulated switcher: its state is static, so the session that the window makes on
+		// each connect finds what the sessions before it set.
+		private static readonly int[] OutputSelection = new int[OutputCount];
+		private static readonly int[] OutputAuxSelection = new int[OutputAuxCount];
+		private static readonly int[] VideoSourceForInput = Enumerable.Range(0, MappedInputCount).ToArray();
+		private static readonly int[] AudioSourceForInput = Enumerable.Range(0, MappedInputCount).ToArray();
+		private static ControlItemOutputSettings[] SwitcherOutputs;
+		private static ControlItemSourceSettings[] SwitcherInputs;
+		private static PaletteEntry[] SwitcherPalette;
+		private static TransitionEntry[] SwitcherTransitions;
+		private static PipControl[] SwitcherPipControls;
+		private static readonly bool[] SwitcherSourceStillEnable = new bool[SourceStillCount];
+		private static readonly int[] SwitcherSourceStillSlot = new int[SourceStillCount];
+		private static readonly ReplaySettings SwitcherReplaySettings = new ReplaySettings();
 
-		public ControlItemOutputSettings[] Outputs { get; private set; }
-		public ControlItemSourceSettings[] Inputs { get; private set; }
-		public PaletteEntry[] Palette { get; private set; }
-		public TransitionEntry[] Transitions { get; private set; }
-		public PipControl[] PipControls { get; private set; }
-		public bool[] SourceStillEnable { get; private set; }
-		public int[] SourceStillSlot { get; private set; }
-		public ReplaySettings ReplaySettings { get; private set; }
+		public ControlItemOutputSettings[] Outputs { get { return SwitcherOutputs; } }
+		public ControlItemSourceSettings[] Inputs { get { return SwitcherInputs; } }
+		public PaletteEntry[] Palette { get { return SwitcherPalette; } }
+		public TransitionEntry[] Transitions { get { return SwitcherTransitions; } }
+		public PipControl[] PipControls { get { return SwitcherPipControls; } }
+		public bool[] SourceStillEnable { get { return SwitcherSourceStillEnable; } }
+		public int[] SourceStillSlot { get { return SwitcherSourceStillSlot; } }
+		public ReplaySettings ReplaySettings { get { return SwitcherReplaySettings; } }
 
 		public int NumberOfOutputs { get { return Outputs.Length; } }
 		public int NumberOfInputs { get { return Inputs.Length; } }
 
 		/// <summary>
-		/// A fresh switcher in its default state: output 4 is the HDMI output, the others SDI.
+		/// A session with the switcher at address. The first one finds the switcher in its default
+		/// state: output 4 is the HDMI output, the others SDI; inputs 3 and 4 are switchable.
 		/// </summary>
 		public SwitcherConnection(IPAddress address)
 		{
 			Address = address;
-			Outputs = Enumerable.Range(0, OutputCount).Select(i => new ControlItemOutputSettings(i, "OUTPUT " + (i + 1),
+			if (SwitcherOutputs != null)
+				return;
+			SwitcherOutputs = Enumerable.Range(0, OutputCount).Select(i => new ControlItemOutputSettings(i, "OUTPUT " + (i + 1),
 				(i == 3) ? ControlItemOutputSettings.OutputType.HDMI : ControlItemOutputSettings.OutputType.SDI)).ToArray();
-			Inputs = Enumerable.Range(0, InputCount).Select(i => new ControlItemSourceSettings(i, "IN " + (i + 1), false)).ToArray();
-			Palette = Enumerable.Range(0, PaletteEntry.DefaultColors.Length).Select(i => new PaletteEntry(i)).ToArray();
-			Transitions = Enumerable.Range(0, TransitionEntry.Count).Select(i => new TransitionEntry(i)).ToArray();
+			SwitcherInputs = Enumerable.Range(0, InputCount).Select(i => new ControlItemSourceSettings(i, "IN " + (i + 1), (i == 2) || (i == 3))).ToArray();
+			SwitcherPalette = Enumerable.Range(0, PaletteEntry.DefaultColors.Length).Select(i => new PaletteEntry(i)).ToArray();
+			SwitcherTransitions = Enumerable.Range(0, TransitionEntry.Count).Select(i => new TransitionEntry(i)).ToArray();
 			PaletteSetDefaut();
 			TransitionsSetDefaut();
-			PipControls = Enumerable.Range(0, 2).Select(i => new PipControl { Background = i }).ToArray();
-			SourceStillEnable = new bool[SourceStillCount];
-			SourceStillSlot = new int[SourceStillCount];
-			ReplaySettings = new ReplaySettings();
+			SwitcherPipControls = Enumerable.Range(0, 2).Select(i => new PipControl { Background = i }).ToArray();
 		}
 
 		#region Session
 		/// <summary>
-		/// Returns at once; the connected state follows through ConnectionStateChanged from another
-		/// thread, unless Stop() came first.
+		/// Returns at once; the state follows through ConnectionStateChanged from another thread,
+		/// unless Stop() came first. The simulated switcher answers only at an address of this
+		/// machine (loopback or an address of one of its interfaces); elsewhere the session fails
+		/// with NoResponse once the wait for an answer is over.
 		/// </summary>
 		public void Start()
 		{
 			ThreadPool.QueueUserWorkItem(state =>
 			{
-				if (!IsStopped)
+				bool answers = IPAddress.IsLoopback(Address) || NetworkInterface.GetAllNetworkInterfaces()
+					.SelectMany(i => i.GetIPProperties().UnicastAddresses).Any(unicast => unicast.Address.Equals(Address));
+				if (!answers)
+					Thread.Sleep(ResponseTimeout);
+				if (IsStopped)
+					return;
+				if (answers)
 				{
+					StartStreams();
 					IsConnected = true;
-					ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(true, ConnectionError.NoResponse));
 				}
+				ConnectionStateChanged?.Invoke(this, new ConnectionStateChangedEventArgs(answers, ConnectionError.NoResponse));
 			});
 		}
 
@@ -142,6 +168,7 @@ namespace SwitcherConnection
 		public void Stop()
 		{
 			IsStopped = true;
+			StopStreams();
 			if (IsConnected)
 			{
 				IsConnected = false;
