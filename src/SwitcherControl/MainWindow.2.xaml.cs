@@ -200,7 +200,7 @@ namespace SwitcherControl {
 			Connection.LEDStateChanged += SwitcherConnection_OnLEDsChanged;
 			Connection.MemoryIOEvent += SwitcherConnection_OnMemoryOperationEvent;
 			Connection.HandlePosChanged += SwitcherConnection_OnHandlePosChanged;
-			Connection.RemoteButtonPressed += (s, e) => Dispatcher.BeginInvoke (new Action (() => Remote_ButtonPressed (e.Action)));
+			Connection.RemoteButtonPressed += SwitcherConnection_OnRemoteButtonPressed;
 
 			Connection.Start ();
 		}
@@ -290,6 +290,12 @@ namespace SwitcherControl {
 				}
 
 				UI_SwitchMainWindow ();
+
+				// The hint points at a button of the main view, so it waits until that is shown.
+				if (e.isConnected && !isAddPlaylistHintShown) {
+					isAddPlaylistHintShown = true;
+					Player_OnWindowContentRendered();
+				}
 			}), DispatcherPriority.Render);
 		}
 
@@ -312,6 +318,10 @@ namespace SwitcherControl {
 				Tab_MultiViewLabels_Update();
 				Tab_SourceStills_Update();
 			}), DispatcherPriority.Render);
+		}
+
+		private void SwitcherConnection_OnRemoteButtonPressed (object sender, SwitcherConnection.RemoteButtonEventArgs e) {
+			Dispatcher.BeginInvoke (new Action (() => Remote_ButtonPressed (e.Action)));
 		}
 
 		private void SwitcherConnection_OnMemoryOperationEvent (object sender, SwitcherConnection.MemoryOperationEventArgs e) {
@@ -352,6 +362,10 @@ namespace SwitcherControl {
 			if (Connection != null) {
 				Connection.SyncTime ();
 			}
+		}
+
+		private void Playout_Button_Settings_Click (object sender, RoutedEventArgs e) {
+			Player_OnChangeSettings ();
 		}
 
 		private void SecondaryInterface_RequestStop () {
@@ -589,8 +603,6 @@ namespace SwitcherControl {
 		}
 
 		private void Window_OnContentRendered (object sender, EventArgs e) {
-			Player_OnWindowContentRendered();
-
 			if (ConnectCheckboxAuto.IsChecked == true) {
 				SwitcherConnection_Connect ();
 			}

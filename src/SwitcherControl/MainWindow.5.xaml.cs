@@ -636,7 +636,7 @@ namespace SwitcherControl
             ButtonSync = Named(new Button(), "ButtonSync");
             ButtonSync.Click += Playout_Button_Sync_OnClick;
             ButtonSettings = Named(new Button(), "ButtonSettings");
-            ButtonSettings.Click += (s, e) => Player_OnChangeSettings();
+            ButtonSettings.Click += Playout_Button_Settings_Click;
             RightPane = Named(new DockPanel(), "RightPane");
             PlayControls = Named(new Grid(), "PlayControls");
             // Each transport button is paired with a separately named Image, so its icon can be

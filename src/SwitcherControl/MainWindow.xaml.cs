@@ -181,6 +181,10 @@ namespace SwitcherControl
         bool isCueing = false;
         bool isError = false;
         bool isSingleClipMode = false;
+        /// <summary>
+        /// The add-playlist hint opens once per run, when the main view is first shown.
+        /// </summary>
+        bool isAddPlaylistHintShown = false;
 
         BitmapImage imageOnAir;
         BitmapImage imageOffAir;

@@ -151,7 +151,7 @@ namespace SwitcherControl
             myPopupText.Text = Properties.Resources.Form_PopupAddPlaylist;
             PopupAddPlaylist.Child = Row(ImageArrow, myPopupText);
             ((Panel)PopupAddPlaylist.Child).Background = SystemColors.InfoBrush;
-            ListBoxPlaylists.ItemTemplate = RowTemplate(Bound(typeof(TextBlock), TextBlock.TextProperty, "Name", 200),
+            ListBoxPlaylists.ItemTemplate = RowTemplate(Bound(typeof(Image), Image.SourceProperty, "Thumbnail", 64), Bound(typeof(TextBlock), TextBlock.TextProperty, "Name", 200),
                 ItemButton(Properties.Resources.Form_Load, Button_Playlist_Load_Click), ItemButton(Properties.Resources.Form_Edit, Button_Playlist_Edit_Click),
                 ItemButton(Properties.Resources.Form_Clone, Button_Playlist_Clone_Click), ItemButton(Properties.Resources.Form_Export, Button_Playlist_Export_Click),
                 ItemButton(Properties.Resources.Form_Delete, Button_Playlist_Load_Delete));

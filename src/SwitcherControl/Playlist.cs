@@ -12,7 +12,7 @@ namespace SwitcherControl
 	/// Playlist element per playlist; a *.playlist file holds one as its root. Durations and
 	/// positions are in tenths of a second.
 	/// </summary>
-	public class Playlist : ICloneable
+	public partial class Playlist : ICloneable
 	{
 		public ObservableCollection<PlaylistItem> Items { get; private set; } = new ObservableCollection<PlaylistItem>();
 		public string Name { get; set; }

@@ -12,22 +12,24 @@ namespace SwitcherControl
 		/// </summary>
 		public ImageSource Thumbnail
 		{
-			get
+			get { return ReadThumbnail(ThumbnailFileName); }
+		}
+
+		internal static ImageSource ReadThumbnail(string fileName)
+		{
+			try
 			{
-				try
-				{
-					BitmapImage image = new BitmapImage();
-					image.BeginInit();
-					image.CacheOption = BitmapCacheOption.OnLoad;
-					image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-					image.UriSource = new Uri(ThumbnailFileName);
-					image.EndInit();
-					return image;
-				}
-				catch
-				{
-					return null;
-				}
+				BitmapImage image = new BitmapImage();
+				image.BeginInit();
+				image.CacheOption = BitmapCacheOption.OnLoad;
+				image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+				image.UriSource = new Uri(fileName);
+				image.EndInit();
+				return image;
+			}
+			catch
+			{
+				return null;
 			}
 		}
 	}

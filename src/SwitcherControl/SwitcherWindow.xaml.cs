@@ -948,7 +948,7 @@ namespace SwitcherControl
 					// Actions above 5 select a playlist by its switcher button number: action 6 is
 					// button 1, action 7 is button 2. Only the first playlist with that number is
 					// loaded.
-					int SwitcherButton = Action - 5;
+					int SwitcherButton = Action - 6;
 					foreach (Playlist playlist in Playlists)
 					{
 						if (playlist.SwitcherButton == SwitcherButton)

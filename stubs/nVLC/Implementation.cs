@@ -1,6 +1,7 @@
 // Stand-in for nVLC, the .NET wrapper of the libvlc media player: the factory and the objects it
 // makes. Nothing is decoded or drawn. A player runs a clock while it plays and raises the events a
-// player raises; a file's length is the one its MP4/MOV header states, else 0 (unknown, like a stream).
+// player raises; a file's length is the one TagLibSharp reads from its container (MP4/MOV, Matroska,
+// AVI, ASF/WMV, MPEG), else 0 (unknown, like a stream).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,9 +69,17 @@ namespace Implementation
 			Mrl = mrl;
 			try
 			{
-				Duration = File.Exists(mrl) ? ReadMovieDuration(mrl) : 0;
+				if (File.Exists(mrl))
+				{
+					// TagLibSharp knows a MOV file by its MP4 boxes, not by its extension.
+					string mimeType = Path.GetExtension(mrl).Equals(".mov", StringComparison.OrdinalIgnoreCase) ? "taglib/mp4" : null;
+					using (TagLib.File file = TagLib.File.Create(mrl, mimeType, TagLib.ReadStyle.Average))
+					{
+						Duration = (long)file.Properties.Duration.TotalMilliseconds;
+					}
+				}
 			}
-			catch (IOException)
+			catch (Exception e) when (e is IOException || e is TagLib.UnsupportedFormatException || e is TagLib.CorruptFileException)
 			{
 				// unreadable: length unknown
 			}
@@ -90,54 +99,6 @@ namespace Implementation
 
 		public void Dispose()
 		{
-		}
-
-		/// <summary>
-		/// Walks the boxes of an MP4/MOV file (32-bit size, type, 64-bit size when the size is 1, to the
-		/// end when 0) into 'moov' and reads the time scale and duration of its 'mvhd'.
-		/// </summary>
-		private static long ReadMovieDuration(string fileName)
-		{
-			using (FileStream stream = File.OpenRead(fileName))
-			{
-				long end = stream.Length;
-				while (stream.Position + 8 <= end)
-				{
-					long start = stream.Position;
-					long size = ReadBigEndian(stream, 4);
-					string type = ((char)stream.ReadByte()).ToString() + (char)stream.ReadByte() + (char)stream.ReadByte() + (char)stream.ReadByte();
-					if (size == 1) { size = ReadBigEndian(stream, 8); }
-					else if (size == 0) { size = end - start; }
-					if (type == "moov")
-					{
-						end = start + size; // go on with the boxes inside
-					}
-					else if (type == "mvhd")
-					{
-						int version = stream.ReadByte();
-						stream.Seek(3 + (version == 1 ? 16 : 8), SeekOrigin.Current); // flags, creation and modification times
-						long timeScale = ReadBigEndian(stream, 4);
-						long duration = ReadBigEndian(stream, version == 1 ? 8 : 4);
-						return timeScale > 0 ? duration * 1000 / timeScale : 0;
-					}
-					else if (size < 8)
-					{
-						break;
-					}
-					else
-					{
-						stream.Position = start + size;
-					}
-				}
-			}
-			return 0;
-		}
-
-		private static long ReadBigEndian(Stream stream, int count)
-		{
-			long value = 0;
-			for (int i = 0; i < count; i++) { value = (value << 8) | (byte)stream.ReadByte(); }
-			return value;
 		}
 	}
 
