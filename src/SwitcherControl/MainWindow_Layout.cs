@@ -36,6 +36,7 @@ namespace SwitcherControl
             Title = "Switcher Control";
             WindowStyle = WindowStyle.None;
             ResizeMode = ResizeMode.CanMinimize;
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
             Width = 1920;
             Height = MinHeight = 1040;
             Content = WindowRoot;
@@ -121,11 +122,13 @@ namespace SwitcherControl
         {
             ScalingWaring.Visibility = Visibility.Collapsed;
             Place(ScalingWaring, new TextBlock { Text = "The screen is narrower than 1920 pixels: the window is scaled down to fit it." });
-            ((Image)LayoutLocals["imageHyperlink"]).Source = Picture("www.vendor.example");
+            // The link and "Connecting..." keep a small height: stretched, they would fill the
+            // window's width.
+            Sized((Image)LayoutLocals["imageHyperlink"], double.NaN, 24).Source = Picture("www.vendor.example");
             Place(GroupConnect, Column(
                 Row(Label(Properties.Resources.Form_Switcher, 120), ipAddressMain, Caption(LayoutLocals["buttonConnect"], "Connect")),
                 Row(Caption(ConnectCheckboxAuto, "Connect at start"), Caption(LayoutLocals["buttonSearch"], "Search"))));
-            GroupConnecting.Child = new TextBlock { Text = "Connecting..." };
+            Sized(GroupConnecting, double.NaN, 40).Child = new TextBlock { Text = "Connecting..." };
             ControlTextBlockIPConfigConfigure.Text = "The switcher's IP settings:";
             Caption(ControlButtonSetIPConfigConfigure, "Configure IP");
             Place(GroupSetIPConfig, Column(

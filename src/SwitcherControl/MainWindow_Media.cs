@@ -256,10 +256,17 @@ namespace SwitcherControl
             TabMedia_LoadingThumbnailsBuf = Connection.BeginReadMedia(MediaTypeReadThumbnail, TabMedia_LoadingThumbnailsStep);
         }
 
+        /// <summary>
+        /// Aborts the running read and ends the loading here, so that a read which completes
+        /// before the abort reaches it starts no next one.
+        /// </summary>
         private void TabMedia_Button_Thumbnails_Cancel_OnClick(object sender, RoutedEventArgs e)
         {
             if (Connection != null && TabMedia_IsLoadingThumbnails)
+            {
                 Connection.AbortMemoryOperation();
+                TabMedia_LoadThumbnails_Complete(false);
+            }
         }
 
         /// <summary>
@@ -291,7 +298,9 @@ namespace SwitcherControl
         }
 
         /// <summary>
-        /// An empty slot answers with no data and gets no thumbnail.
+        /// An empty slot answers with no data and gets no thumbnail. WPF has no Targa codec, so
+        /// data it cannot read is taken for a TGA still and decoded through Paloma.TargaImage,
+        /// which reads a file, as BMP.
         /// </summary>
         private static BitmapSource TabMedia_DecodeThumbnail(byte[] data)
         {
@@ -300,19 +309,44 @@ namespace SwitcherControl
 
             try
             {
-                var image = new BitmapImage();
-                image.BeginInit();
-                image.StreamSource = new MemoryStream(data);
-                image.CacheOption = BitmapCacheOption.OnLoad;
-                image.DecodePixelWidth = 240;
-                image.EndInit();
-                image.Freeze();
-                return image;
+                return TabMedia_DecodeThumbnail(new MemoryStream(data));
+            }
+            catch
+            {
+            }
+
+            string fileName = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllBytes(fileName, data);
+                using (var tgaImage = new Paloma.TargaImage(fileName))
+                using (var ms = new MemoryStream())
+                {
+                    tgaImage.Image.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
+                    ms.Position = 0;
+                    return TabMedia_DecodeThumbnail(ms);
+                }
             }
             catch
             {
                 return null;
             }
+            finally
+            {
+                File.Delete(fileName);
+            }
+        }
+
+        private static BitmapSource TabMedia_DecodeThumbnail(Stream stream)
+        {
+            var image = new BitmapImage();
+            image.BeginInit();
+            image.StreamSource = stream;
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.DecodePixelWidth = 240;
+            image.EndInit();
+            image.Freeze();
+            return image;
         }
 
         private void TabMedia_UpdateThumbnailButtons()

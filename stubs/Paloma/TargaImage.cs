@@ -51,9 +51,11 @@ namespace Paloma
 
 				// Pfim gives the rows top-down in the byte order of the bitmap formats above. A
 				// colour-mapped image comes out with longer rows than its Stride states, so the row
-				// length is taken from the data.
-				int sourceStride = tga.DataLen / tga.Height;
+				// length is taken from the data; a run-length encoded file stored top row first
+				// comes out with unpadded rows in a buffer padded at its end.
 				int rowLength = tga.Width * System.Drawing.Image.GetPixelFormatSize(format) / 8;
+				bool isUnpadded = (tga is Pfim.Targa targa) && targa.Header.IsCompressed && (targa.Header.Orientation == Pfim.TargaHeader.TargaOrientation.TopLeft);
+				int sourceStride = isUnpadded ? rowLength : tga.DataLen / tga.Height;
 				BitmapData bits = _Image.LockBits(new Rectangle(0, 0, tga.Width, tga.Height), ImageLockMode.WriteOnly, format);
 				for (int y = 0; y < tga.Height; y++)
 					Marshal.Copy(tga.Data, y * sourceStride, bits.Scan0 + y * bits.Stride, rowLength);
