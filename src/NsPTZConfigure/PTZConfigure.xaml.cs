@@ -85,20 +85,21 @@ namespace nsPTZConfigure {
         /// </summary>
 
         private void buttonSave_Click(object sender, RoutedEventArgs e) {
-            IsActive = checkBoxIsActive.IsChecked == true;
+            bool isActive = checkBoxIsActive.IsChecked == true;
             // When inactive, the previous address and VISCA values are kept unchanged.
-            if (IsActive) {
-                CameraIPAddress = ipAddressCamera.GetIPAddress();
-                // With no address the panel stays open and no event is raised, but IsActive and
-                // CameraIPAddress have already been overwritten.
-                if (string.IsNullOrEmpty(CameraIPAddress)) {
+            if (isActive) {
+                string cameraIPAddress = ipAddressCamera.GetIPAddress();
+                // With no address the panel stays open, no event is raised and nothing is stored.
+                if (string.IsNullOrEmpty(cameraIPAddress)) {
                     ipAddressCamera.FocusOnEmpty();
                     return;
                 }
+                CameraIPAddress = cameraIPAddress;
                 // The stored value is the zero-based index; no selection (-1) is stored as 0, the
                 // item "1".
                 CameraViscaAddress = comboBoxViscaAddress.SelectedIndex == -1 ? 0 : comboBoxViscaAddress.SelectedIndex;
             }
+            IsActive = isActive;
             // Close is not called here because it would raise Cancel after Save.
             _IsOpen = false;
             Visibility = Visibility.Hidden;

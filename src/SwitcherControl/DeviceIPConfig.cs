@@ -78,11 +78,12 @@ namespace SwitcherControl
                 try
                 {
                     UdpClient udp = new UdpClient();
+                    // Listed before Bind, so Stop also closes a socket whose Bind failed.
+                    udpClients.Add(udp);
                     // ReuseAddress lets a socket on each adapter bind the same port 9101 that the
                     // units reply to.
                     udp.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
                     udp.Client.Bind(new IPEndPoint(address.Address, UDPPortNo));
-                    udpClients.Add(udp);
 
                     IPEndPoint endPoint = new IPEndPoint(IPAddress.Broadcast, UDPPortNo);
                     udp.Send(sendPacket, sendPacket.Length, endPoint);
@@ -206,8 +207,13 @@ namespace SwitcherControl
                         packet.Skip(40).Take(4).ToArray().CopyTo(device.gateway2, 0);
                     }
                     // Stop runs before Found, so the first matching unit wins and any later
-                    // replies are dropped.
-                    Stop();
+                    // replies are dropped. The lock lets only one of a reply and the timeout end
+                    // the search and raise its event.
+                    lock (udpClients)
+                    {
+                        if (!InProgress) return true;
+                        Stop();
+                    }
                     OnFound(new DeviceFoundEventArgs(device, address));
                     return true;
                 }
@@ -217,7 +223,11 @@ namespace SwitcherControl
 
         private void TimeoutElapsed(object sender, EventArgs e)
         {
-            Stop();
+            lock (udpClients)
+            {
+                if (!InProgress) return;
+                Stop();
+            }
             OnNotFound(null);
         }
 
@@ -246,9 +256,10 @@ namespace SwitcherControl
         /// </summary>
         public static void ChangeSettings(DeviceSettings device, UnicastIPAddressInformation localAddress)
         {
+            UdpClient udp = null;
             try
             {
-                UdpClient udp = new UdpClient();
+                udp = new UdpClient();
                 udp.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, 1);
                 udp.Client.Bind(new IPEndPoint(localAddress.Address, UDPPortNo));
                 IPEndPoint endPoint = new IPEndPoint(IPAddress.Broadcast, UDPPortNo);
@@ -267,11 +278,14 @@ namespace SwitcherControl
                 device.mask2.CopyTo(packet, 32);
                 device.gateway2.CopyTo(packet, 36);
                 udp.Send(packet, packet.Length, endPoint);
-
-                udp.Close();
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                if (udp != null)
+                    udp.Close();
             }
         }
 

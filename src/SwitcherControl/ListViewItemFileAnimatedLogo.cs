@@ -56,7 +56,7 @@ namespace SwitcherControl {
                 // After loading completes, isLoaded is set even when _AnimatedLogo is null;
                 // IsError marks that case.
                 if (isLoaded) {
-                    return _AnimatedLogo.GetAnimationFramesSequence();
+                    return _AnimatedLogo?.GetAnimationFramesSequence();
                 }
                 else
                 {

@@ -143,14 +143,14 @@ namespace SwitcherControl
         }
 
         /// <summary>
-        /// The defaults are not multiples of 8 (20 and 1500), so PositionValid would reject them.
-        /// The first drag therefore only finds offsets that land back on the grid.
+        /// The defaults are multiples of 8, as PositionValid asks, so ToSettings stores them
+        /// exactly and FromSettings puts them back where they were.
         /// </summary>
         private void SetDefaultPosition()
         {
-            rectLogo[0].Position = new System.Drawing.Point(20, 20);
-            rectLogo[1].Position = new System.Drawing.Point(1500, 20);
-            rectLogo[2].Position = new System.Drawing.Point(1500, 900);
+            rectLogo[0].Position = new System.Drawing.Point(16, 16);
+            rectLogo[1].Position = new System.Drawing.Point(1496, 16);
+            rectLogo[2].Position = new System.Drawing.Point(1496, 896);
         }
 
         private int _ActiveIndex = -1;

@@ -38,23 +38,24 @@ namespace SwitcherControl
                     try
                     {
                         // Initialize decoded video frame
-                        if (MultiViewerDecodedVideoFrame == null)
+                        if (MultiViewerDecodedVideoFrame == null || MultiViewerDecodedVideoFrame.PixelWidth != e.Width || MultiViewerDecodedVideoFrame.PixelHeight != e.Height)
                         {
-                            // The bitmap is created once, sized from the first frame, and reused
-                            // after that. Later frames are assumed to keep the same size, because
-                            // the copy length comes from each frame while the buffer is never
-                            // reallocated.
+                            // The bitmap is sized from the frame and reused while later frames
+                            // keep that size; a frame of another size gets a new bitmap, because
+                            // the copy length comes from each frame.
                             MultiViewerDecodedVideoFrame = new WriteableBitmap(e.Width, e.Height, 96, 96,
                                 System.Windows.Media.PixelFormats.Rgb24, null);
                             imageMultiViewer.Source = MultiViewerDecodedVideoFrame;
                         }
+                        // The back buffer is written only between Lock and Unlock, so the render
+                        // thread never reads a half-written frame.
+                        MultiViewerDecodedVideoFrame.Lock();
                         // The copy length is three bytes per pixel, matching Rgb24, with no row
                         // padding. For example, 1920x1080 gives 6,220,800 bytes. The length is
                         // computed in int before the cast to uint.
                         Kernel32DLL.CopyMemory(MultiViewerDecodedVideoFrame.BackBuffer, e.Image, (uint)(e.Width * e.Height * 3));
                         // AddDirtyRect is only valid between Lock and Unlock. Marking the whole
                         // frame makes WPF redraw the entire image.
-                        MultiViewerDecodedVideoFrame.Lock();
                         MultiViewerDecodedVideoFrame.AddDirtyRect(new Int32Rect(0, 0, MultiViewerDecodedVideoFrame.PixelWidth, MultiViewerDecodedVideoFrame.PixelHeight));
                         MultiViewerDecodedVideoFrame.Unlock();
 
@@ -274,9 +275,11 @@ namespace SwitcherControl
 
             foreach (ControlItemOutputSettings setting in settings)
             {
-                // Handlers are added every time this runs. If the same output objects come back on
-                // a later update, each edit fires the handler once more per subscription.
+                // Handlers are removed before they are added, so when the same output objects come
+                // back on a later update each edit still fires the handler once.
+                setting.Modified -= OutputSettings_OnModified;
                 setting.Modified += OutputSettings_OnModified;
+                setting.HDMIVideoModeChanged -= OutputSettings_HDMI4KVideoMode_OnChanged;
                 setting.HDMIVideoModeChanged += OutputSettings_HDMI4KVideoMode_OnChanged;
             }
 
@@ -330,10 +333,11 @@ namespace SwitcherControl
             // send palette updates.
             Palette_ProcessEvents = false;
             controlPalette.ItemsSource = Connection.Palette;
-            // This assumes the palette has at least 16 entries. Handlers are added again on every
-            // update.
+            // This assumes the palette has at least 16 entries. Handlers are removed before they
+            // are added, so repeated updates keep one an entry.
             for (int i = 0; i < 16; i++)
             {
+                Connection.Palette[i].Modified -= Palette_OnModified;
                 Connection.Palette[i].Modified += Palette_OnModified;
             }
             Palette_ProcessEvents = true;

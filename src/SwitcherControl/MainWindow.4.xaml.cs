@@ -473,7 +473,7 @@ namespace SwitcherControl
                 // A stream counts as seekable only once time has moved past 0 and the player
                 // reports it seekable. Until then the controls stay in stream mode and the stream
                 // timer decides when to move on.
-                if (!isStreamSeekable && e.NewTime > 0 && videoPlayer.IsSeekable)
+                if (!isStreamSeekable && e.NewTime > 0 && videoPlayer != null && videoPlayer.IsSeekable)
                 {
                     isStreamSeekable = true;
                     UpdatePlayerControls();

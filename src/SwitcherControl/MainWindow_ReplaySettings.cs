@@ -30,8 +30,9 @@ namespace SwitcherControl
 
             controlReplaySettings.DataContext = Connection.ReplaySettings;
 
-            // Each call adds another Modified handler, so calling Update more than once sends each
-            // change more than once.
+            // The handler is removed before it is added, so however often Update runs each change
+            // is sent once.
+            Connection.ReplaySettings.Modified -= ReplaySettings_OnModified;
             Connection.ReplaySettings.Modified += ReplaySettings_OnModified;
 
             replayStreamingIPAddress.SetIPAddress(Connection.ReplaySettings.Stream1IPAddress);

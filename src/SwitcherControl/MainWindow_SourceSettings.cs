@@ -20,12 +20,15 @@ namespace SwitcherControl
                 SourceSettings_ProcessEvents = false;
 
                 // The inputs are copied into a new array, and a Modified handler is added to each.
-                // Repeated updates add handlers again.
+                // It is removed first, so repeated updates keep one handler an input.
                 var inputs = new ControlItemSourceSettings[Connection.NumberOfInputs];
                 for (int i = 0; i < Connection.NumberOfInputs; i++)
                     inputs[i] = Connection.Inputs[i];
                 for (int i = 0; i < inputs.Length; i++)
+                {
+                    inputs[i].Modified -= SourceSettings_OnModified;
                     inputs[i].Modified += SourceSettings_OnModified;
+                }
                 controlInputSettings.ItemsSource = inputs;
 
                 SourceSettings_ProcessEvents = true;

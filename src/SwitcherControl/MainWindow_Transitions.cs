@@ -18,10 +18,14 @@ namespace SwitcherControl
         {
             Transitions_ProcessEvents = false;
 
-            // Exactly seven transitions are assumed and subscribed; each call adds handlers again.
+            // Exactly seven transitions are assumed and subscribed; the handler is removed first,
+            // so repeated calls keep one handler a transition.
             controlTransitions.ItemsSource = Connection.Transitions;
             for (int i = 0; i < 7; i++)
+            {
+                Connection.Transitions[i].Modified -= Transitions_OnModified;
                 Connection.Transitions[i].Modified += Transitions_OnModified;
+            }
 
             Transitions_ProcessEvents = true;
         }

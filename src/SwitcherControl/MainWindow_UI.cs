@@ -38,10 +38,10 @@ namespace SwitcherControl
             if(UI_IsScaling)
             {
                 rootElement.LayoutTransform = new System.Windows.Media.ScaleTransform(UI_scaleFactor, UI_scaleFactor);
-                rootElement.Width = rootElement.Width * UI_scaleFactor;
-                rootElement.MinWidth = rootElement.MinWidth * UI_scaleFactor;
-                rootElement.Height = rootElement.Height * UI_scaleFactor;
-                rootElement.MinHeight = rootElement.MinHeight * UI_scaleFactor;
+                popup.Width = popup.Width * UI_scaleFactor;
+                popup.MinWidth = popup.MinWidth * UI_scaleFactor;
+                popup.Height = popup.Height * UI_scaleFactor;
+                popup.MinHeight = popup.MinHeight * UI_scaleFactor;
             }
         }
 

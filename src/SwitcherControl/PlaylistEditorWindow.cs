@@ -840,8 +840,12 @@ namespace SwitcherControl
 										// their order after the first one is inserted.
 										this.addingMediaFilePosition++; // next adding position
 									}
+									// The previous file's media is released once the player has
+									// the next one open.
+									IMediaFromFile previousMedia = this.mediaFromFile;
 									this.mediaFromFile = this.mediaPlayerFactory.CreateMedia<IMediaFromFile>(this.addingMediaFileName);
 									this.videoPlayer.Open(this.mediaFromFile);
+									previousMedia.Dispose();
 									this.videoPlayer.Play();
 
 									// Begin wait for play video

@@ -206,7 +206,8 @@ namespace SwitcherControl
 		{
 			try
 			{
-				XmlTextWriter xmlWriter = new XmlTextWriter(PlaylistDatabaseFileName, Encoding.UTF8);
+				// The using closes the file on every path, so a failed save leaves it unlocked.
+				using XmlTextWriter xmlWriter = new XmlTextWriter(PlaylistDatabaseFileName, Encoding.UTF8);
 				xmlWriter.Formatting = Formatting.Indented;
 				xmlWriter.Indentation = 2;
 
@@ -648,7 +649,8 @@ namespace SwitcherControl
 			{
 				try
 				{
-					XmlTextWriter xmlWriter = new XmlTextWriter(dialog.FileName, Encoding.UTF8);
+					// The using closes the file on every path, so a failed export leaves it unlocked.
+					using XmlTextWriter xmlWriter = new XmlTextWriter(dialog.FileName, Encoding.UTF8);
 					xmlWriter.Formatting = Formatting.Indented;
 					xmlWriter.Indentation = 2;
 

@@ -1,4 +1,4 @@
-namespace nsDragAndDrop
+namespace NsDragAndDrop
 {
     /// <summary>
     /// Starts at 1, so a default value of 0 matches neither state.

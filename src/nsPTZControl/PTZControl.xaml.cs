@@ -111,6 +111,12 @@ namespace nsPTZControl
 			}
 			catch
 			{
+				// The socket made for this try is closed, so a retry does not leave it open.
+				if (udpClient != null)
+				{
+					udpClient.Close();
+					udpClient = null;
+				}
 			}
 		}
 

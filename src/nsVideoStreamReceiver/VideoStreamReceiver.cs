@@ -59,15 +59,18 @@ namespace nsVideoStreamReceiver
             _waitHandles[0] = _signalStartDecoding;
             _waitHandles[1] = _signalStopDecodingThread;
 
+            _udpReceiver = new UdpClient();
+            // Port 0 lets the system pick a free port, and LocalPort reports the one it picked.
+            // The socket is bound before the decoder thread starts, so a failed Bind leaves no
+            // thread behind.
+            _udpReceiver.Client.Bind(new IPEndPoint(_localAddress, port)); // ポート番号。
+            _LocalPort = (_udpReceiver.Client.LocalEndPoint as IPEndPoint).Port;
+
             _decoderThread = new Thread(this.DecoderThread_MainLoop);
             _decoderThread.IsBackground = true;
             _decoderThread.Name = "decoder";
             _decoderThread.Start();
 
-            _udpReceiver = new UdpClient();
-            // Port 0 lets the system pick a free port, and LocalPort reports the one it picked.
-            _udpReceiver.Client.Bind(new IPEndPoint(_localAddress, port)); // ポート番号。
-            _LocalPort = (_udpReceiver.Client.LocalEndPoint as IPEndPoint).Port;
             // 704 * 1024 = 720896 bytes.
             _udpReceiver.Client.ReceiveBufferSize = 704 * 1024; // 受信バッファサイズ
             _udpReceiver.BeginReceive(new AsyncCallback(UDPReceiver_ReceiveCallback), _udpReceiver);
@@ -98,6 +101,9 @@ namespace nsVideoStreamReceiver
                     _udpReceiver.Close();
                     _udpReceiver = null;
                 }
+
+                _signalStartDecoding.Close();
+                _signalStopDecodingThread.Close();
             }
         }
 
