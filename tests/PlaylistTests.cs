@@ -26,7 +26,7 @@ public class PlaylistTests
 	}
 
 	/// <summary>
-	/// Writes as SwitcherWindow does: the library inside Playlists, an export as the root.
+	/// Writes as MainWindow does: the library inside Playlists, an export as the root.
 	/// </summary>
 	static Playlist WriteAndRead(Playlist playlist, bool export)
 	{
