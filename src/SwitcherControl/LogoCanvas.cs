@@ -188,8 +188,8 @@ namespace SwitcherControl
         /// <summary>
         /// Rounds to the nearest frame pixel, so drag deltas become whole pixels.
         /// </summary>
-        protected int Sreen2AbsoluteX(double X) { return Convert.ToInt32(X / _scaleX); }
-        protected int Sreen2AbsoluteY(double Y) { return Convert.ToInt32(Y / _scaleY); }
+        protected int Screen2AbsoluteX(double X) { return Convert.ToInt32(X / _scaleX); }
+        protected int Screen2AbsoluteY(double Y) { return Convert.ToInt32(Y / _scaleY); }
 
         public void OnMouseLeave(object sender, MouseEventArgs e)
         {
@@ -397,8 +397,8 @@ namespace SwitcherControl
                 // The mouse delta since the drag started is converted to full-HD pixels; with a
                 // 480-wide canvas the scale is 0.25, so a 10-pixel mouse move becomes 40 frame
                 // pixels.
-                System.Drawing.Point absPosition = new System.Drawing.Point(Sreen2AbsoluteX(mousePosition.X - _MoveOrigin.X),
-                    Sreen2AbsoluteY(mousePosition.Y - _MoveOrigin.Y));
+                System.Drawing.Point absPosition = new System.Drawing.Point(Screen2AbsoluteX(mousePosition.X - _MoveOrigin.X),
+                    Screen2AbsoluteY(mousePosition.Y - _MoveOrigin.Y));
 
                 // Sub-pixel jitter after conversion leaves the box where it is.
                 if (Math.Abs(absPosition.X) < 1 &&

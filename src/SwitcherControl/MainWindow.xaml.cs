@@ -63,7 +63,7 @@ namespace SwitcherControl
 
         private SwitcherConnection.LogoSettings CurrentLogoSettings = null;
 
-        private bool Tab_Logo_PprocessEvents = true;
+        private bool Tab_Logo_ProcessEvents = true;
 
         bool ListFilesCanBringIntoView = false;
         private string[] _TabMedia_FilterExt = new string[] { ".mp4" };
@@ -87,16 +87,16 @@ namespace SwitcherControl
         const int MediaTypeStills = 0;
         const int MediaTypeLogo = 1;
         /// <summary>
-        /// Upper bound on the number of thumbnails kept in memory for the media tab.
+        /// Tick interval of the window timer and of the stream playback timer.
         /// </summary>
-        const int MediaThumbnailCacheSize = 100;
+        const int TimerIntervalMilliseconds = 100;
         private bool TabMedia_HaveMissingThumbnails = false;
         private bool TabMedia_IsLoadingThumbnails = false;
         private int TabMedia_LoadingThumbnailsStep;
         private byte[] TabMedia_LoadingThumbnailsBuf;
         const int MediaTypeReadThumbnail = 4;
 
-        private bool MiscSettings_PprocessEvents = true;
+        private bool MiscSettings_ProcessEvents = true;
 
         const int MediaTypeMultiViewLabels = 3;
         private bool MultiViewLabels_IsXMLParsed = false;

@@ -211,18 +211,18 @@ namespace SwitcherControl {
 		/// </summary>
 		private void SwitcherConnection_Disconnect () {
 			if (Connection != null) {
-				bool bPrepared = false;
+				bool releaseCodeSent = false;
 				
 				foreach (PanelButton button in ControlPanelButtons) {
 					if (button.IsHeld && button.ReleaseCode != 0) {
 						Connection.SendKeyCode(button.ReleaseCode);
-						bPrepared = true;
+						releaseCodeSent = true;
 					}
 				}
 
 				// The half-second wait runs on the calling thread and only when a release code was
 				// sent. It gives those codes time to go out before Stop.
-				if (bPrepared) {
+				if (releaseCodeSent) {
 					Thread.Sleep(500);
 				}
 

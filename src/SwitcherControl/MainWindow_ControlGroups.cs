@@ -143,15 +143,15 @@ namespace SwitcherControl
 				Control.Visibility = IsActive ? Visibility.Visible : Visibility.Hidden;
 			}
 
-			private string GetCfg(int type)
+			private string GetCfg(int field)
 			{
-				string[] tmp1 = Settings.Default.PTZConfig.Split('#');
-				if ((tmp1 == null) || (Index >= tmp1.Length))
+				string[] records = Settings.Default.PTZConfig.Split('#');
+				if ((records == null) || (Index >= records.Length))
 					return "";
-				string[] tmp2 = tmp1[Index].Split(';');
-				if ((tmp2 == null) || (type >= tmp2.Length))
+				string[] fields = records[Index].Split(';');
+				if ((fields == null) || (field >= fields.Length))
 					return "";
-				return tmp2[type];
+				return fields[field];
 			}
 
 			public string PutCfg()

@@ -157,7 +157,7 @@ namespace SwitcherControl
             ListBoxPlaylists.ItemTemplate = RowTemplate(Bound(typeof(Image), Image.SourceProperty, "Thumbnail", 64), Bound(typeof(TextBlock), TextBlock.TextProperty, "Name", 200),
                 ItemButton(Properties.Resources.Form_Load, Button_Playlist_Load_Click), ItemButton(Properties.Resources.Form_Edit, Button_Playlist_Edit_Click),
                 ItemButton(Properties.Resources.Form_Clone, Button_Playlist_Clone_Click), ItemButton(Properties.Resources.Form_Export, Button_Playlist_Export_Click),
-                ItemButton(Properties.Resources.Form_Delete, Button_Playlist_Load_Delete));
+                ItemButton(Properties.Resources.Form_Delete, Button_Playlist_Delete_Click));
             ListBoxPlaylists.AllowDrop = true;
             ListBoxPlaylists.DragEnter += ListBoxPlaylists_DragEnter;
             ListBoxPlaylists.DragOver += ListBoxPlaylists_DragOver;

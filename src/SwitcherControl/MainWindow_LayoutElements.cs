@@ -1196,9 +1196,7 @@ namespace SwitcherControl
             PipBorderWidth1.ValueChanged += Pip_Slider_BorderWidth_OnValueChanged;
             PipColorLabel1 = Named(new TextBlock(), "PipColorLabel1");
             PipBorderColor1 = Named(new ComboBox(), "PipBorderColor1");
-            // The border colour is a ComboBox wired to a handler named after a colour picker. It
-            // receives SelectionChangedEventArgs.
-            PipBorderColor1.SelectionChanged += Pip_ColorPicker_Border_OnSelectedColorChanged;
+            PipBorderColor1.SelectionChanged += Pip_ComboBox_BorderColor_OnSelectionChanged;
             PipCrop1 = Named(new CheckBox(), "PipCrop1");
             PipCrop1.Click += Pip_CheckBox_Crop_OnClick;
 
@@ -1217,7 +1215,7 @@ namespace SwitcherControl
             PipBorderWidth2.ValueChanged += Pip_Slider_BorderWidth_OnValueChanged;
             PipColorLabel2 = Named(new TextBlock(), "PipColorLabel2");
             PipBorderColor2 = Named(new ComboBox(), "PipBorderColor2");
-            PipBorderColor2.SelectionChanged += Pip_ColorPicker_Border_OnSelectedColorChanged;
+            PipBorderColor2.SelectionChanged += Pip_ComboBox_BorderColor_OnSelectionChanged;
             PipCrop2 = Named(new CheckBox(), "PipCrop2");
             PipCrop2.Click += Pip_CheckBox_Crop_OnClick;
 
@@ -1236,7 +1234,7 @@ namespace SwitcherControl
             PipBorderWidth3.ValueChanged += Pip_Slider_BorderWidth_OnValueChanged;
             PipColorLabel3 = Named(new TextBlock(), "PipColorLabel3");
             PipBorderColor3 = Named(new ComboBox(), "PipBorderColor3");
-            PipBorderColor3.SelectionChanged += Pip_ColorPicker_Border_OnSelectedColorChanged;
+            PipBorderColor3.SelectionChanged += Pip_ComboBox_BorderColor_OnSelectionChanged;
             PipCrop3 = Named(new CheckBox(), "PipCrop3");
             PipCrop3.Click += Pip_CheckBox_Crop_OnClick;
 
@@ -1255,7 +1253,7 @@ namespace SwitcherControl
             PipBorderWidth4.ValueChanged += Pip_Slider_BorderWidth_OnValueChanged;
             PipColorLabel4 = Named(new TextBlock(), "PipColorLabel4");
             PipBorderColor4 = Named(new ComboBox(), "PipBorderColor4");
-            PipBorderColor4.SelectionChanged += Pip_ColorPicker_Border_OnSelectedColorChanged;
+            PipBorderColor4.SelectionChanged += Pip_ComboBox_BorderColor_OnSelectionChanged;
             PipCrop4 = Named(new CheckBox(), "PipCrop4");
             PipCrop4.Click += Pip_CheckBox_Crop_OnClick;
 

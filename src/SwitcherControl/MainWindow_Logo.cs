@@ -27,7 +27,7 @@ namespace SwitcherControl
             if (Connection == null)
                 return;
 
-            Tab_Logo_PprocessEvents = false;
+            Tab_Logo_ProcessEvents = false;
 
             CurrentLogoSettings = Connection.LogoSettings;
             if (!CanvasLogo.FromSettings(CurrentLogoSettings))
@@ -39,12 +39,12 @@ namespace SwitcherControl
             ComboBoxLogo1Selection.SelectedIndex = CurrentLogoSettings.Logos[0].Slot;
             ComboBoxLogo2Selection.SelectedIndex = CurrentLogoSettings.Logos[1].Slot;
 
-            Tab_Logo_PprocessEvents = true;
+            Tab_Logo_ProcessEvents = true;
         }
 
         private void Logo_ComboBox_LogoSelection_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (Connection == null || CurrentLogoSettings == null || !Tab_Logo_PprocessEvents)
+            if (Connection == null || CurrentLogoSettings == null || !Tab_Logo_ProcessEvents)
                 return;
 
             var comboBox = (ComboBox)sender;
@@ -58,7 +58,7 @@ namespace SwitcherControl
 
         private void Logo_OnMoveComplete(object sender, LogoCanvas.MoveCompleteEventArgs e)
         {
-            if (Connection == null || CurrentLogoSettings == null || !Tab_Logo_PprocessEvents)
+            if (Connection == null || CurrentLogoSettings == null || !Tab_Logo_ProcessEvents)
                 return;
 
             CanvasLogo.ToSettings(CurrentLogoSettings);

@@ -115,9 +115,9 @@ namespace SwitcherControl
                         // and rows 10 to 15 are the six main outputs. Lamps in any other row are
                         // ignored.
                         if (lampIndicator.Row >= 0 && lampIndicator.Row <= 2)
-                            OutputMatrixAuxInidicators.Add(lampIndicator);
+                            OutputMatrixAuxIndicators.Add(lampIndicator);
                         else if (lampIndicator.Row >= 10 && lampIndicator.Row <= 15)
-                            OutputMatrixInidicators.Add(lampIndicator);
+                            OutputMatrixIndicators.Add(lampIndicator);
 
                     }
                 }
@@ -140,13 +140,13 @@ namespace SwitcherControl
             for (int i = 0; i < 6; i++)
             {
                 var outputSrc = Connection.GetOuputSelection(i);
-                foreach (var outputMatrixInidicator in OutputMatrixInidicators)
+                foreach (var outputMatrixIndicator in OutputMatrixIndicators)
                 {
-                    if (outputMatrixInidicator.Row == i + 10)
+                    if (outputMatrixIndicator.Row == i + 10)
                     {
                         // Within a row, only the lamp whose column equals the selected source
                         // lights up. If the source matches no column, the whole row goes dark.
-                        outputMatrixInidicator.SetState((outputSrc == outputMatrixInidicator.Col)
+                        outputMatrixIndicator.SetState((outputSrc == outputMatrixIndicator.Col)
                             ? LampIndicator.IndicatorState.On
                             : LampIndicator.IndicatorState.Off);
                     }
@@ -155,11 +155,11 @@ namespace SwitcherControl
             for (int i = 0; i < 3; i++)
             {
                 var outputAuxSrc = Connection.GetOuputAuxSelection(i);
-                foreach (var outputMatrixInidicator in OutputMatrixAuxInidicators)
+                foreach (var outputMatrixIndicator in OutputMatrixAuxIndicators)
                 {
-                    if (outputMatrixInidicator.Row == i)
+                    if (outputMatrixIndicator.Row == i)
                     {
-                        outputMatrixInidicator.SetState((outputAuxSrc == outputMatrixInidicator.Col)
+                        outputMatrixIndicator.SetState((outputAuxSrc == outputMatrixIndicator.Col)
                             ? LampIndicator.IndicatorState.On
                             : LampIndicator.IndicatorState.Off);
                     }
@@ -174,14 +174,14 @@ namespace SwitcherControl
             // sent to the switcher below.
             if (btn.CurrentState == LampIndicator.IndicatorState.Off)
             {
-                foreach (var outputMatrixInidicator in OutputMatrixInidicators)
+                foreach (var outputMatrixIndicator in OutputMatrixIndicators)
                 {
-                    if (btn.Row == outputMatrixInidicator.Row)
+                    if (btn.Row == outputMatrixIndicator.Row)
                     {
-                        if (btn == outputMatrixInidicator)
-                            outputMatrixInidicator.SetState(LampIndicator.IndicatorState.On);
+                        if (btn == outputMatrixIndicator)
+                            outputMatrixIndicator.SetState(LampIndicator.IndicatorState.On);
                         else
-                            outputMatrixInidicator.SetState(LampIndicator.IndicatorState.Off);
+                            outputMatrixIndicator.SetState(LampIndicator.IndicatorState.Off);
                     }
                 }
             }
@@ -199,14 +199,14 @@ namespace SwitcherControl
 
             if (btn.CurrentState == LampIndicator.IndicatorState.Off)
             {
-                foreach (var outputMatrixInidicator in OutputMatrixAuxInidicators)
+                foreach (var outputMatrixIndicator in OutputMatrixAuxIndicators)
                 {
-                    if (btn.Row == outputMatrixInidicator.Row)
+                    if (btn.Row == outputMatrixIndicator.Row)
                     {
-                        if (btn == outputMatrixInidicator)
-                            outputMatrixInidicator.SetState(LampIndicator.IndicatorState.On);
+                        if (btn == outputMatrixIndicator)
+                            outputMatrixIndicator.SetState(LampIndicator.IndicatorState.On);
                         else
-                            outputMatrixInidicator.SetState(LampIndicator.IndicatorState.Off);
+                            outputMatrixIndicator.SetState(LampIndicator.IndicatorState.Off);
                     }
                 }
             }
@@ -304,11 +304,11 @@ namespace SwitcherControl
             // Only index 3 has 4K handling. Its lamps sit on grid row index + 10.
             if (index == 3)
             {
-                foreach (var outputMatrixInidicator in OutputMatrixInidicators)
+                foreach (var outputMatrixIndicator in OutputMatrixIndicators)
                 {
                     // In 4K mode every lamp in that row is hidden except column 28.
-                    if (outputMatrixInidicator.Row == index + 10 && outputMatrixInidicator.Col != 28)
-                        outputMatrixInidicator.Visibility = b4K ? Visibility.Hidden : Visibility.Visible;
+                    if (outputMatrixIndicator.Row == index + 10 && outputMatrixIndicator.Col != 28)
+                        outputMatrixIndicator.Visibility = b4K ? Visibility.Hidden : Visibility.Visible;
                 }
             }
         }
@@ -407,8 +407,8 @@ namespace SwitcherControl
                 }
             }
 
-            var canvarHost = FindVisualChildByName<Grid>(colorPopUpInnerGrid, "_colorCanvasHost");
-            var colorPickerColorCanvas = canvarHost.Children[0] as ColorCanvas;
+            var canvasHost = FindVisualChildByName<Grid>(colorPopUpInnerGrid, "_colorCanvasHost");
+            var colorPickerColorCanvas = canvasHost.Children[0] as ColorCanvas;
             // The canvas inside the popup is restyled by Palette_ColorCanvas_OnLoaded when it
             // loads.
             colorPickerColorCanvas.Loaded += Palette_ColorCanvas_OnLoaded;
@@ -787,12 +787,12 @@ namespace SwitcherControl
         private void Pip_ComboBox_Input_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (Connection == null || !Pip_ProcessEvents) return;
-            var btn = (ComboBox)sender;
+            var comboBox = (ComboBox)sender;
             for (int i = 0; i < 4; i++)
             {
-                if (btn == PipWindows[i].Input)
+                if (comboBox == PipWindows[i].Input)
                 {
-                    Connection.PipControls[PipIndex].Presets[PipPresetIndex].Windows[i].Input = System.Convert.ToInt32(btn.SelectedValue);
+                    Connection.PipControls[PipIndex].Presets[PipPresetIndex].Windows[i].Input = System.Convert.ToInt32(comboBox.SelectedValue);
                     Connection.UpdatePipPreset(PipIndex, PipPresetIndex);
                     break;
                 }
@@ -803,10 +803,10 @@ namespace SwitcherControl
         private void Pip_Slider_BorderWidth_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if (Connection == null || !Pip_ProcessEvents) return;
-            var btn = (Slider)sender;
+            var slider = (Slider)sender;
             for (int i = 0; i < 4; i++)
             {
-                if (btn == PipWindows[i].BorderWidth)
+                if (slider == PipWindows[i].BorderWidth)
                 {
                     // The slider value is rounded to the nearest int. Convert.ToInt32 rounds
                     // halves to the even number.
@@ -817,17 +817,17 @@ namespace SwitcherControl
             }
         }
 
-        private void Pip_ColorPicker_Border_OnSelectedColorChanged(object sender, SelectionChangedEventArgs e)
+        private void Pip_ComboBox_BorderColor_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (Connection == null || !Pip_ProcessEvents) return;
-            var btn = (ComboBox)sender;
+            var comboBox = (ComboBox)sender;
             for (int i = 0; i < 4; i++)
             {
-                if (btn == PipWindows[i].BorderColor)
+                if (comboBox == PipWindows[i].BorderColor)
                 {
                     // The border colour is stored as the palette position, because the combo box
                     // is bound to Connection.Palette.
-                    Connection.PipControls[PipIndex].Presets[PipPresetIndex].Windows[i].BorderPaletteIndex = btn.SelectedIndex;
+                    Connection.PipControls[PipIndex].Presets[PipPresetIndex].Windows[i].BorderPaletteIndex = comboBox.SelectedIndex;
                     Connection.UpdatePipPreset(PipIndex, PipPresetIndex);
                     break;
                 }

@@ -97,14 +97,14 @@ namespace SwitcherControl
                 return;
 
             var menuItem = sender as FrameworkElement;
-            int destIndex;
+            int sourceIndex;
             // The menu item Tag holds the flat source index as a string; items whose Tag does not
             // parse are ignored.
-            if (menuItem != null && int.TryParse(menuItem.Tag as string, out destIndex))
+            if (menuItem != null && int.TryParse(menuItem.Tag as string, out sourceIndex))
             {
                 // Inverse of the flat index: 6 gives PiP 1, preset 2.
-                int index = destIndex / 4;
-                int presetIndex = destIndex % 4;
+                int index = sourceIndex / 4;
+                int presetIndex = sourceIndex % 4;
 
                 if ((index == PipIndex) && (presetIndex == PipPresetIndex))
                     return;

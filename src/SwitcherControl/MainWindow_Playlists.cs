@@ -76,16 +76,16 @@ namespace SwitcherControl
 			double YRadius = CanvasClock.Height / 2;
 			for (int HourMark = 0; HourMark < 12; HourMark++)
 			{
-				Ellipse Ellipse1 = new Ellipse();
-				Ellipse1.Stroke = System.Windows.Media.Brushes.LightSteelBlue;
-				Ellipse1.Fill = System.Windows.Media.Brushes.LightSteelBlue;
-				Ellipse1.Width = 6;
-				Ellipse1.Height = 6;
+				Ellipse hourDot = new Ellipse();
+				hourDot.Stroke = System.Windows.Media.Brushes.LightSteelBlue;
+				hourDot.Fill = System.Windows.Media.Brushes.LightSteelBlue;
+				hourDot.Width = 6;
+				hourDot.Height = 6;
 				// Hour dots sit on the ellipse inscribed in the canvas, with mark 0 at the top
 				// moving clockwise. The -3 centers each 6 px dot on its point.
-				Canvas.SetLeft(Ellipse1, XRadius + Math.Sin(HourMark * 2 * Math.PI / 12) * XRadius - 3);
-				Canvas.SetTop(Ellipse1, YRadius - Math.Cos(HourMark * 2 * Math.PI / 12) * YRadius - 3);
-				CanvasClock.Children.Add(Ellipse1);
+				Canvas.SetLeft(hourDot, XRadius + Math.Sin(HourMark * 2 * Math.PI / 12) * XRadius - 3);
+				Canvas.SetTop(hourDot, YRadius - Math.Cos(HourMark * 2 * Math.PI / 12) * YRadius - 3);
+				CanvasClock.Children.Add(hourDot);
 			}
 			for (int SecondMark = 0; SecondMark < 60; SecondMark++)
 			{
@@ -275,10 +275,10 @@ namespace SwitcherControl
 				{
 					try
 					{
-						DirectoryInfo waveFolder = new DirectoryInfo(autoImportFolder);
-						if (waveFolder.Exists)
+						DirectoryInfo importFolder = new DirectoryInfo(autoImportFolder);
+						if (importFolder.Exists)
 						{
-							foreach (FileInfo file in waveFolder.GetFiles("*.playlist"))
+							foreach (FileInfo file in importFolder.GetFiles("*.playlist"))
 							{
 								try
 								{
@@ -667,7 +667,7 @@ namespace SwitcherControl
 			}
 		}
 
-		private void Button_Playlist_Load_Delete(object sender, RoutedEventArgs e)
+		private void Button_Playlist_Delete_Click(object sender, RoutedEventArgs e)
 		{
 			Button button = (Button)sender;
 			Playlist playlist = (Playlist)button.DataContext;

@@ -59,8 +59,8 @@ namespace SwitcherControl
         private readonly int[] MultiViewLabelsID = new int[] { 401, 402, 403, 404, 405, 406, 407, 408, 409, 410, 411, 412, 423, 424, 491, 492 };
         private MultiViewLabel[] MultiViewLabels = new MultiViewLabel[16];
 
-        List<LampIndicator> OutputMatrixInidicators = new List<LampIndicator>();
-        List<LampIndicator> OutputMatrixAuxInidicators = new List<LampIndicator>();
+        List<LampIndicator> OutputMatrixIndicators = new List<LampIndicator>();
+        List<LampIndicator> OutputMatrixAuxIndicators = new List<LampIndicator>();
         private List<Border> OutputMatrixAuxBorders = new List<Border>();
 
         private bool Palette_IsLocked = true;
@@ -155,9 +155,8 @@ namespace SwitcherControl
             MiscSettings_FactorySettingsLock();
 
             DispatcherTimer windowTimer = new DispatcherTimer(DispatcherPriority.Render);
-            // The interval is taken from MediaThumbnailCacheSize, read as milliseconds; the stream
-            // playback timer in Cue uses the same value.
-            windowTimer.Interval = new TimeSpan(0, 0, 0, 0, MediaThumbnailCacheSize);
+            // The stream playback timer in Cue uses the same interval.
+            windowTimer.Interval = new TimeSpan(0, 0, 0, 0, TimerIntervalMilliseconds);
             windowTimer.Tick += new EventHandler(Window_OnTimerElapsed);
             windowTimer.Start();
         }
@@ -602,7 +601,7 @@ namespace SwitcherControl
                 // Created for every stream but started only when playing; a cued stream waits
                 // until Playback_PlayPause re-cues it with forcePlay.
                 activeStreamPlaybackTimer = new DispatcherTimer();
-                activeStreamPlaybackTimer.Interval = new TimeSpan(0, 0, 0, 0, MediaThumbnailCacheSize);
+                activeStreamPlaybackTimer.Interval = new TimeSpan(0, 0, 0, 0, TimerIntervalMilliseconds);
                 activeStreamPlaybackTimer.Tick += new EventHandler(ActiveStreamPlaybackTimer_Tick);
 
                 activeClipStartTime = DateTime.Now;

@@ -310,8 +310,8 @@ namespace SwitcherControl
         protected double Absolute2ScreenX(int X) { return X * _scaleX; }
         protected double Absolute2ScreenY(int Y) { return Y * _scaleY; }
 
-        protected int Sreen2AbsoluteX(double X) { return Convert.ToInt32(X / _scaleX); }
-        protected int Sreen2AbsoluteY(double Y) { return Convert.ToInt32(Y / _scaleY); }
+        protected int Screen2AbsoluteX(double X) { return Convert.ToInt32(X / _scaleX); }
+        protected int Screen2AbsoluteY(double Y) { return Convert.ToInt32(Y / _scaleY); }
 
         public void OnMouseLeave(object sender, MouseEventArgs e)
         {
@@ -457,8 +457,8 @@ namespace SwitcherControl
 
             if (_isMove)
             {
-                int absX = Sreen2AbsoluteX(mousePosition.X - _MoveOrigin.X);
-                int absY = Sreen2AbsoluteY(mousePosition.Y - _MoveOrigin.Y);
+                int absX = Screen2AbsoluteX(mousePosition.X - _MoveOrigin.X);
+                int absY = Screen2AbsoluteY(mousePosition.Y - _MoveOrigin.Y);
 
                 if (absX == 0 && absY == 0)
                 {

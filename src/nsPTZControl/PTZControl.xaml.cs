@@ -17,7 +17,7 @@ namespace nsPTZControl
 	/// </summary>
 	public partial class PTZControl : UserControl
 	{
-		ObservableCollection<TextValuePair> valuesListWhiteBallance = new ObservableCollection<TextValuePair>();
+		ObservableCollection<TextValuePair> valuesListWhiteBalance = new ObservableCollection<TextValuePair>();
 		ObservableCollection<TextValuePair> valuesListExposure = new ObservableCollection<TextValuePair>();
 
 		public PTZControl()
@@ -52,15 +52,15 @@ namespace nsPTZControl
 
 			// The blank entry, with value -1, lets the combo show no mode; its selection handler
 			// sends nothing for -1.
-			valuesListWhiteBallance.Add(new TextValuePair("", -1));
-			valuesListWhiteBallance.Add(new TextValuePair("Auto", 0));
-			valuesListWhiteBallance.Add(new TextValuePair("Indoor", 1));
-			valuesListWhiteBallance.Add(new TextValuePair("Outdoor", 2));
-			valuesListWhiteBallance.Add(new TextValuePair("One Push", 3));
-			valuesListWhiteBallance.Add(new TextValuePair("ATW", 4));
-			valuesListWhiteBallance.Add(new TextValuePair("Manual", 5));
+			valuesListWhiteBalance.Add(new TextValuePair("", -1));
+			valuesListWhiteBalance.Add(new TextValuePair("Auto", 0));
+			valuesListWhiteBalance.Add(new TextValuePair("Indoor", 1));
+			valuesListWhiteBalance.Add(new TextValuePair("Outdoor", 2));
+			valuesListWhiteBalance.Add(new TextValuePair("One Push", 3));
+			valuesListWhiteBalance.Add(new TextValuePair("ATW", 4));
+			valuesListWhiteBalance.Add(new TextValuePair("Manual", 5));
 			
-			comboWhiteBallance.ItemsSource = valuesListWhiteBallance;
+			comboWhiteBallance.ItemsSource = valuesListWhiteBalance;
 			comboWhiteBallance.DisplayMemberPath = "Text";
 			comboWhiteBallance.SelectedValuePath = "Value";
 
@@ -422,7 +422,7 @@ namespace nsPTZControl
 			VISCA_packet_append(0x01);
 			VISCA_packet_append(0x04);
 			VISCA_packet_append(0x35);
-			// Mode is sent unchanged as the byte value from valuesListWhiteBallance.
+			// Mode is sent unchanged as the byte value from valuesListWhiteBalance.
 			VISCA_packet_append((byte)Mode);
 			VISCA_packet_send(Address);
 

@@ -19,11 +19,11 @@ namespace nsTextValuePair
         /// <summary>
         /// Returns the first match. Returns an empty string when nothing matches.
         /// </summary>
-        public static string GetTextByValue(ObservableCollection<TextValuePair> list, int Value)
+        public static string GetTextByValue(ObservableCollection<TextValuePair> list, int value)
         {
             foreach (var item in list)
             {
-                if (item.Value == Value)
+                if (item.Value == value)
                 {
                     return item.Text;
                 }
