@@ -24,8 +24,7 @@ namespace SwitcherControl {
         /// </summary>
         private NsAnimatedLogo.AnimatedLogo LoadFile()
         {
-            NsAnimatedLogo.AnimatedLogo envLogo = new NsAnimatedLogo.AnimatedLogo(FullName, 256, 128, 195);
-            this._AnimatedLogo = envLogo;
+            this._AnimatedLogo = new NsAnimatedLogo.AnimatedLogo(FullName, 256, 128, 195);
 
             return _AnimatedLogo;
         }

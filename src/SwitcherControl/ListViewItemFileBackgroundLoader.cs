@@ -50,7 +50,7 @@ namespace SwitcherControl
 		private void Process()
 		{
 			isBusy = true;
-			currentItem = (ListViewItemFileImage)(workQueue[0]);
+			currentItem = workQueue[0];
 			workQueue.RemoveAt(0);
 			BackgroundWorker bwLoadFile = new BackgroundWorker();
 			bwLoadFile.DoWork += Work;

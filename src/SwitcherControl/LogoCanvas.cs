@@ -67,8 +67,8 @@ namespace SwitcherControl
         /// </summary>
         public void Initialize()
         {
-            _scaleX = Width / (double) ScreenWidth;
-            _scaleY = Height / (double) ScreenHeight;
+            _scaleX = Width / ScreenWidth;
+            _scaleY = Height / ScreenHeight;
 
             for (int i = 0; i < TotalLogo; i++)
             {

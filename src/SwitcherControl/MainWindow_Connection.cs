@@ -380,7 +380,6 @@ namespace SwitcherControl {
 			string switcherIPAddress = Settings.Default.SwitcherIPAddress;
 
 			bool needReconnect = false;
-			bool isStopping = false;
 			bool need_request = true;
 			UdpClient udpClient = null;
 
@@ -391,7 +390,7 @@ namespace SwitcherControl {
 			queryPacket[0] = 0x00;
 			queryPacket[1] = 0x02;
 
-			while (!SecondaryInterface_ShouldStop || isStopping) {
+			while (!SecondaryInterface_ShouldStop) {
 				if (udpClient == null) {
 					// After a failure, the loop waits 1 s before trying to open the socket again.
 					if (needReconnect) {
@@ -459,7 +458,7 @@ namespace SwitcherControl {
 										bool need_update = false;
 
 										for (int j = 0; j < 4; j++) {
-											byte value = (byte) readerBuffer.ReadByte();
+											byte value = readerBuffer.ReadByte();
 
 											if (AudioIndicatorLevels[i * 4 + j] != value) {
 												AudioIndicatorLevels[i * 4 + j] = value;
@@ -596,8 +595,7 @@ namespace SwitcherControl {
 		}
 
 		private void Window_OnLoaded (object sender, RoutedEventArgs e) {
-			DateTime buildDate = ApplicationInformation.CompileDate;
-			controlWindowTitle.Text += " v." + buildDate.ToString("yyyyMMdd");
+			controlWindowTitle.Text += " v." + ApplicationInformation.CompileDate.ToString("yyyyMMdd");
 
 			Tab_Media_Loaded();
 		}

@@ -354,8 +354,7 @@ namespace SwitcherControl
             var hexTextBox = FindVisualChildByName<TextBox>(sender as DependencyObject, "PART_HexadecimalTextBox");
             if (hexTextBox == null) return;
 
-            var colorTextBrush = (SolidColorBrush)new BrushConverter().ConvertFrom("#FFEFEFEF");
-            hexTextBox.Foreground = colorTextBrush;
+            hexTextBox.Foreground = (SolidColorBrush)new BrushConverter().ConvertFrom("#FFEFEFEF");
             // The hex entry is made read-only, so colours can only be changed with the sliders.
             hexTextBox.IsEnabled = false;
 

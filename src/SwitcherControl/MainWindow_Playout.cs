@@ -251,7 +251,7 @@ namespace SwitcherControl
                 videoPlayer.Events.PlayerPaused += new EventHandler(VideoPlayer_PlayerPaused);
                 videoPlayer.Events.PlayerStopped += new EventHandler(VideoPlayer_PlayerStopped);
 
-                ImageOnAir.Source = (ImageSource)imageOnAir;
+                ImageOnAir.Source = imageOnAir;
 
                 // Set only after every player and handler exists, so Cue and the playback methods,
                 // which return early while this is false, never touch a null player.
@@ -317,7 +317,7 @@ namespace SwitcherControl
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 }
 
-                ImageOnAir.Source = (ImageSource)imageOffAir;
+                ImageOnAir.Source = imageOffAir;
 
                 isOutputActive = false;
                 UpdateStatus();

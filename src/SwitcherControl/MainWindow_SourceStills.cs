@@ -94,8 +94,7 @@ namespace SwitcherControl
                 {
                     if (Connection != null)
                     {
-                        bool value = checkBox.IsChecked.GetValueOrDefault();
-                        Connection.SourceStillEnable[index] = value;
+                        Connection.SourceStillEnable[index] = checkBox.IsChecked.GetValueOrDefault();
                         Connection.UpdateSourceSettings(index);
                     }
                 }

@@ -404,8 +404,7 @@ namespace SwitcherControl
 		// Check if point belongs to visual
 		private static bool IsMouseOverTarget(Visual target, Point point)
 		{
-			Rect bounds = VisualTreeHelper.GetDescendantBounds(target);
-			return bounds.Contains(point);
+			return VisualTreeHelper.GetDescendantBounds(target).Contains(point);
 		}
 
 		bool isListBoxCurrentPlaylistDropOK;
@@ -490,13 +489,13 @@ namespace SwitcherControl
 				if (itemDrop != null)
 				{
 					// swap between clips
-					activePlaylist.SwapItems(ListBoxCurrentPlaylist.Items.IndexOf((PlaylistItem)itemDrag), ListBoxCurrentPlaylist.Items.IndexOf((PlaylistItem)itemDrop));
+					activePlaylist.SwapItems(ListBoxCurrentPlaylist.Items.IndexOf(itemDrag), ListBoxCurrentPlaylist.Items.IndexOf(itemDrop));
 					return;
 				}
 				else
 				{
 					// move to last
-					activePlaylist.MoveItemToEnd(ListBoxCurrentPlaylist.Items.IndexOf((PlaylistItem)itemDrag));
+					activePlaylist.MoveItemToEnd(ListBoxCurrentPlaylist.Items.IndexOf(itemDrag));
 					return;
 				}
 			}

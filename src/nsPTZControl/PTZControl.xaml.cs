@@ -147,8 +147,7 @@ namespace nsPTZControl
 				if (udpClient != null) 
 				{
 					IPEndPoint ipEndPoint = null;
-					byte[] receiveBuf;
-					receiveBuf = udpClient.EndReceive(result, ref ipEndPoint);
+					udpClient.EndReceive(result, ref ipEndPoint);
 				}
 			}
 			catch (Exception ex)
@@ -204,7 +203,7 @@ namespace nsPTZControl
 		private void VISCA_set_address()
 		{
 			VISCA_packet_init();
-			VISCA_packet_append((byte)0x30);
+			VISCA_packet_append(0x30);
 			VISCA_packet_append(0x01);
 			// Address 0x8 gives header 0x88, the VISCA broadcast, so every camera on the link
 			// receives this.
