@@ -53,8 +53,7 @@ namespace SwitcherControl
             if (CheckBoxOverrideDuration.IsChecked == true)
             {
                 DateTime dt = TimePickerDuration.Value.GetValueOrDefault();
-                // Duration is stored in tenths of a second: 00:01:30 gives (60 + 90 -> 90 s) * 10
-                // = 900.
+                // Duration is stored in tenths of a second: 00:01:30 gives (60 + 30) * 10 = 900.
                 _duration = ((dt.Hour * 3600) + (dt.Minute * 60) + dt.Second) * 10;
                 // A zero time with the override checked is rejected, so 0 only ever means "no
                 // override".

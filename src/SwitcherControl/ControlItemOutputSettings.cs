@@ -18,7 +18,7 @@ namespace SwitcherControl
 		/// <summary>
 		/// VideoFormat value of an HDMI output in 4K mode.
 		/// </summary>
-		private const int VideoFormatHDMI4K = 1;
+		internal const int VideoFormatHDMI4K = 1;
 
 		public class HDMIVideoModeChangedEventArgs : EventArgs
 		{

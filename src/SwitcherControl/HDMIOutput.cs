@@ -206,11 +206,10 @@ namespace SwitcherControl
 					devSecondary.dmPosition.y = 0;
 					devSecondary.dmDisplayFrequency = nFreq;
 
-					// Rates below 50 Hz are requested as interlaced; the bit shares its value with
-					// DM.Interlaced.
+					// Rates below 50 Hz are requested as interlaced.
 					if (nFreq < 50)
 					{
-						devSecondary.dmDisplayFlags |= DM.PaperSize; // this field is used as a flag to indicate to the display driver that this mode should be an interlaced mode
+						devSecondary.dmDisplayFlags |= DM.Interlaced; // this field is used as a flag to indicate to the display driver that this mode should be an interlaced mode
 					}
 				}
 				else

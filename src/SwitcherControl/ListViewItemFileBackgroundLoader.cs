@@ -33,7 +33,7 @@ namespace SwitcherControl
 		{
 			// New items go to the front, so the most recently added item is loaded first.
 			workQueue.Insert(0, item);
-			if (!(isBusy))
+			if (!isBusy)
 			{
 				Process();
 			}

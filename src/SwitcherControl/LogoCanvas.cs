@@ -33,7 +33,7 @@ namespace SwitcherControl
         /// <summary>
         /// Element i holds the box labelled i+1; the box with index TotalLogo is the clock.
         /// </summary>
-        private TrackableRect[] rectLogo = new TrackableRect[3];
+        private TrackableRect[] rectLogo = new TrackableRect[TotalLogo];
 
         public LogoCanvas()
             : base()
@@ -343,7 +343,7 @@ namespace SwitcherControl
         {
             // check position in steps
 
-            if (pos.X % WindowPositionStepY != 0)
+            if (pos.X % WindowPositionStepX != 0)
             {
                 return false;
             }
@@ -616,7 +616,7 @@ namespace SwitcherControl
                     {
                         // _Index is 1-based here, so the half-height box is the third one, the
                         // clock.
-                        if (_Index != 3)
+                        if (_Index != TotalLogo)
                         {
                             return LogoCanvas.WindowHeight1;
                         }

@@ -198,7 +198,7 @@ namespace SwitcherControl
 				Control.Stop();
 			}
 
-		};
+		}
 
 		private enum ConnectionState
 		{

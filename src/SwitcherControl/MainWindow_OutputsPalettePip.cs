@@ -285,7 +285,7 @@ namespace SwitcherControl
 
             controlOutputSettings.ItemsSource = settings;
             // The 4K state of output 3, the HDMI output, sets which of its lamps are shown.
-            OutputSettings_Update4KMode(3, settings[3].VideoFormat == 1);
+            OutputSettings_Update4KMode(3, settings[3].VideoFormat == ControlItemOutputSettings.VideoFormatHDMI4K);
             OutputSettings_ProcessEvents = true;
         }
 
@@ -513,7 +513,7 @@ namespace SwitcherControl
                     ));
 
             ComboBoxPipBackground.ItemsSource = InputsListPiPBackgroundItems;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 // Every window input shares one source list with the background selector.
                 PipWindows[i].Input.ItemsSource = InputsListPiPBackgroundNames;
@@ -533,7 +533,7 @@ namespace SwitcherControl
 
             Pip_ProcessEvents = false;
             // PipWindows has four entries only after Tab_Pip_Init has run.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 Pip_ShowWindowControls(i);
                 PipWindows[i].BorderColor.ItemsSource = Connection.Palette;
@@ -586,7 +586,7 @@ namespace SwitcherControl
             // LayoutFromPreset returns false when the preset has no stored layout. In that case,
             // the default layout produced by the canvas is sent back to the switcher below.
             bool presetExist = CanvasPiP.LayoutFromPreset(Connection.PipControls[PipIndex].Presets[PipPresetIndex]);
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 PipWindows[i].Enabled.IsChecked = CanvasPiP.GetVisible(i);
                 PipWindows[i].Input.SelectedValue = Connection.PipControls[PipIndex].Presets[PipPresetIndex].Windows[i].Input;
@@ -681,7 +681,7 @@ namespace SwitcherControl
         {
             if (Connection == null || !Pip_ProcessEvents) return;
             var btn = (CheckBox)sender;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 if (btn == PipWindows[i].Enabled)
                 {
@@ -721,7 +721,7 @@ namespace SwitcherControl
         {
             if (Connection == null || !Pip_ProcessEvents) return;
             var btn = (Image)sender;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 if (btn == PipWindows[i].Locked)
                 {
@@ -741,7 +741,7 @@ namespace SwitcherControl
         {
             if (Connection == null || !Pip_ProcessEvents) return;
             var btn = (CheckBox)sender;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 if (btn == PipWindows[i].Border)
                 {
@@ -773,7 +773,7 @@ namespace SwitcherControl
         {
             if (Connection == null || !Pip_ProcessEvents) return;
             var btn = (CheckBox)sender;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 if (btn == PipWindows[i].Crop)
                 {
@@ -787,7 +787,7 @@ namespace SwitcherControl
         {
             if (Connection == null || !Pip_ProcessEvents) return;
             var comboBox = (ComboBox)sender;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 if (comboBox == PipWindows[i].Input)
                 {
@@ -803,7 +803,7 @@ namespace SwitcherControl
         {
             if (Connection == null || !Pip_ProcessEvents) return;
             var slider = (Slider)sender;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 if (slider == PipWindows[i].BorderWidth)
                 {
@@ -820,7 +820,7 @@ namespace SwitcherControl
         {
             if (Connection == null || !Pip_ProcessEvents) return;
             var comboBox = (ComboBox)sender;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 if (comboBox == PipWindows[i].BorderColor)
                 {
@@ -853,7 +853,7 @@ namespace SwitcherControl
             // This handler is not gated by Pip_ProcessEvents, so highlights also update during
             // preset loading.
             if (Connection == null) return;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PipCanvas.TotalWindows; i++)
             {
                 PipWindows[i].Box.Background = (e.Index == i) ? PipSelectedBoxBrush : Brushes.Black;
                 PipWindows[i].Title.Background = (e.Index == i) ? Brushes.DimGray : Brushes.Black;

@@ -227,7 +227,7 @@ namespace SwitcherControl
                 renderForm.Location = new System.Drawing.Point(HDMI.DisplayRect.Left, HDMI.DisplayRect.Top);
                 renderForm.Size = new System.Drawing.Size(HDMI.DisplayRect.Width, HDMI.DisplayRect.Height);
 
-                // initialize nLVC
+                // initialize nVLC
                 videoPlayer = mediaPlayerFactory.CreatePlayer<IVideoPlayer>();
                 mediaList = mediaPlayerFactory.CreateMediaList<IMediaList>();
                 // The list player drives the same videoPlayer, so URL clips played through

@@ -6,7 +6,7 @@ namespace SwitcherControl
 {
     public partial class MainWindow
     {
-        #region Source Routing
+        #region Source Stills
 
         private void Tab_SourceStills_Init()
         {

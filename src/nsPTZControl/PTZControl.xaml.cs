@@ -150,7 +150,7 @@ namespace nsPTZControl
 					udpClient.EndReceive(result, ref ipEndPoint);
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 			}
 
@@ -160,7 +160,7 @@ namespace nsPTZControl
 				if (udpClient != null)
 					udpClient.BeginReceive(new AsyncCallback(UdpClient_ReceiveCallback), udpClient);
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 			}
 		}
