@@ -143,15 +143,15 @@ namespace SwitcherControl
 				Control.Visibility = IsActive ? Visibility.Visible : Visibility.Hidden;
 			}
 
-			private string GetCfg(int field)
+			private string GetCfg(int fieldIndex)
 			{
 				string[] records = Settings.Default.PTZConfig.Split('#');
 				if ((records == null) || (Index >= records.Length))
 					return "";
 				string[] fields = records[Index].Split(';');
-				if ((fields == null) || (field >= fields.Length))
+				if ((fields == null) || (fieldIndex >= fields.Length))
 					return "";
-				return fields[field];
+				return fields[fieldIndex];
 			}
 
 			public string PutCfg()
